@@ -1,4 +1,4 @@
-namespace Dalrino.Core.StructureDesign.Eurocode3
+namespace Dalrino.Contracts.StructureDesign
 {
     /// <summary>
     /// Selects which interaction method is applied when assessing combined buckling effects.

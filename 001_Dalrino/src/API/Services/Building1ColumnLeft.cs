@@ -1,5 +1,4 @@
 using Dalrino.Contracts.StructureDesign;
-using Dalrino.Contracts.StructureInput;
 using Dalrino.Contracts.UI;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.Utils;

@@ -5,10 +5,8 @@ using Dalrino.Core.Services;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.UI;
 using Dalrino.Core;
-using Dalrino.Core.StructureDesign.SectionManagement;
 using Dalrino.Core.StructureDesign.Eurocode3;
 using Dalrino.Core.StructureDesign;
-using Dalrino.Core.StructureDesign.Eurocode3.Choice;
 
 
 namespace Dalrino.API.Services

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dalrino.Core.Services;
 using Dalrino.Core;
-using Dalrino.Core.StructureDesign.SectionManagement;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.UI;
 using Dalrino.Contracts.Utils;

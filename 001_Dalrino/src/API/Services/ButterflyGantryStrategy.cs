@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalrino.Core.Services;
 using Dalrino.Core;
-using Dalrino.Core.StructureDesign.SectionManagement;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.UI;
 

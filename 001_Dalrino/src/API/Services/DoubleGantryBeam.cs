@@ -6,7 +6,6 @@ using Dalrino.Core;
 using Dalrino.Core.Services;
 using Dalrino.Core.StructureDesign;
 using Dalrino.Core.StructureDesign.Eurocode3;
-using Dalrino.Core.StructureDesign.SectionManagement;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.UI;
 

@@ -1,8 +1,6 @@
 using Dalrino.Core;
-using Dalrino.Core.Calculation;
 using Dalrino.Core.Services;
 using Dalrino.Core.StructureDesign.Eurocode3;
-using Dalrino.Contracts.I_O;
 using Dalrino.Contracts.UI.Contreventement;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Contracts.UI;

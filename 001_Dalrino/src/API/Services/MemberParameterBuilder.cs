@@ -1,5 +1,4 @@
 using Dalrino.Contracts.UI;
-using Dalrino.Core.FiniteElement.Intervals;
 using Dalrino.Core.FiniteElement.Structure;
 using Dalrino.Core.StructureDesign.Eurocode3;
 using Dalrino.Core.Services;

@@ -1,6 +1,5 @@
 using Dalrino.Contracts.UI;
 using Dalrino.Core;
-using Dalrino.Core.FiniteElement.Intervals;
 using Dalrino.Core.FiniteElement.Structure;
 using Dalrino.Core.Load;
 using Dalrino.Core.Services;

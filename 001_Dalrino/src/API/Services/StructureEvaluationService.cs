@@ -6,12 +6,12 @@ using Dalrino.Contracts.UI.Contreventement;
 using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Core;
 using Dalrino.Core.Evaluation;
-using Dalrino.Core.IFC;
 using Dalrino.Core.Load;
 using Dalrino.Core.Services;
 using Dalrino.Core.StructureDesign;
 using Dalrino.Core.StructureDesign.Eurocode3;
 using System.Text;
+using MemberFamily = Dalrino.Core.StructureDesign.MemberFamily;
 
 namespace Dalrino.API.Services;
 
