@@ -158,7 +158,7 @@ public class CustomIPEGeometry
         var flangeCentral = 1 / 2.0 * tf * Math.Pow(b, 2);
         var webCentral = 1 / 4.0 * Math.Pow(tw, 2) * (h - 2 * tf);
         var radiusPhi = (4 - Math.PI) * Math.Pow(radius, 2) * (tw / 2 + radius);
-        var radiusCentral = Math.Pow(radius, 3) * (2 / 3.0);
+        var radiusCentral = Math.Pow(radius, 3) * (-2 / 3.0);
         var result = flangeCentral + webCentral + radiusPhi + radiusCentral;
         return result;
     }

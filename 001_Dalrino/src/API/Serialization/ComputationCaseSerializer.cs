@@ -174,12 +174,12 @@ public static class ComputationCaseSerializer
             string rawText = rootElement.GetRawText();
             IGantryInput gantryInput = gantryType switch
             {
-                GantryType.Simple => JsonSerializer.Deserialize<SimpleCanopyGantryInput>(rawText, options),
-                GantryType.Double => JsonSerializer.Deserialize<DoubleCanpyGantryInput>(rawText, options),
-                GantryType._1Batiment => JsonSerializer.Deserialize<Building1GantryInput>(rawText, options),
-                GantryType._2Batiments => JsonSerializer.Deserialize<Building2S1GantryInput>(rawText, options),
-                GantryType.Papillon => JsonSerializer.Deserialize<ButterflyCanopyGantryInput>(rawText, options),
-                GantryType.PALEE_CADRE => JsonSerializer.Deserialize<PaleeCadreGantryInput>(rawText, options),
+                GantryType.SimpleCanopy => JsonSerializer.Deserialize<SimpleCanopyGantryInput>(rawText, options),
+                GantryType.DoubleCanopy => JsonSerializer.Deserialize<DoubleCanpyGantryInput>(rawText, options),
+                GantryType.Building1 => JsonSerializer.Deserialize<Building1GantryInput>(rawText, options),
+                GantryType.Building2S1 => JsonSerializer.Deserialize<Building2S1GantryInput>(rawText, options),
+                GantryType.Butterfly => JsonSerializer.Deserialize<ButterflyCanopyGantryInput>(rawText, options),
+                GantryType.PaleeCadre => JsonSerializer.Deserialize<PaleeCadreGantryInput>(rawText, options),
                 _ => throw new JsonException(StringPool.CachedString67() + gantryType)
             };
             // Two alternative property names are accepted for the member map; the first one

@@ -87,15 +87,15 @@ public class BracingDirector
 
     private static MemberParameters WrapMember(Member member)
     {
-        var parameters = MemberParametersBuilder.Create(member.GetMemberLength())
+        var parameters = MemberParameterBuilder.Create(member.GetMemberLength())
             .WithBucklingY(new[] { 0.0, 1.0 })
             .WithBucklingZ(new[] { 0.0, 1.0 })
-            .WithLateralBuckling(new[] { 0.0, 1.0 })
-            .WithDisplacementsY(new[] { 0.0, 1.0 })
-            .WithDisplacementsZ(new[] { 0.0, 1.0 })
-            .WithLateralBucklingType(LateralBucklingType.None)
-            .WithInteractionInstabilitiesType(InteractionInstabilitiesType.None)
-            .WithProfileType("Angle")
+            .WithLateralBucklingUp(new[] { 0.0, 1.0 }).WithLateralBucklingDown(new[] { 0.0, 1.0 })
+            .WithSlsBucklingPositions(new[] { 0.0, 1.0 })
+            .WithSlsSupportPositions(new[] { 0.0, 1.0 })
+            .WithLateralBucklingType(LateralBucklingType.NotConcerned)
+            .WithInteractionInstabilityType(InteractionInstabilitiesType.NotConcerned)
+            .WithVerificationProfileOverride("Angle")
             .Build(member, 0);
         parameters.MemberType = GantryMemberType.Bracing;
         return parameters;

@@ -13,7 +13,7 @@ public sealed class Building1Beam : GantryMemberBase<Building1GantryInput>
     /// Portal rafter running from the left column head at the ridge offset down to Y = 0 at the
     /// reference height plus the added height.
     /// </summary>
-    public override GantryMemberType MemberType => GantryMemberType.Building1Beam;
+    public override GantryMemberType MemberType => GantryMemberType.Beam;
 
     public override string GetMemberName(Building1GantryInput input) => "Traverse Building 1";
 
@@ -95,9 +95,9 @@ public sealed class Building1Beam : GantryMemberBase<Building1GantryInput>
             BucklingTorsion             = BuildBucklingIntervals(fixedZ, slope),
             LateralBucklingUp           = BuildLateralBucklingIntervals(fixedY, slope),
             LateralBucklingDown         = BuildLateralBucklingIntervals(fixedZ, slope),
-            IsStabilisingForce          = StabilisingForceType.StabilisedUpAndDown,
-            LateralBucklingType         = LateralBucklingType.PurlinFerme,
-            interactionInstabilityType  = InteractionInstabilitiesType.Dispersed
+            IsStabilisingForce          = StabilisingForceType.Stabilising,
+            LateralBucklingType         = LateralBucklingType.CorrectedLateralBuckling,
+            interactionInstabilityType  = InteractionInstabilitiesType.AnnexA
         };
     }
 

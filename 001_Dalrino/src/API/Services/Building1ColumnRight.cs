@@ -9,7 +9,7 @@ namespace Dalrino.API.Services;
 
 public sealed class Building1ColumnRight(double kBucklingY, double kBucklingZ) : GantryMemberBase<Building1GantryInput>
 {
-    public override GantryMemberType MemberType => GantryMemberType.Building1ColumnRight;
+    public override GantryMemberType MemberType => GantryMemberType.ColumnRight;
 
     public override string GetMemberName(Building1GantryInput input) => "Poteau Droit";
 
@@ -30,7 +30,7 @@ public sealed class Building1ColumnRight(double kBucklingY, double kBucklingZ) :
     {
         // On slab-on-ground foundations the base rotations are held fixed. For other foundation
         // types they are released, giving a pinned base.
-        bool b=roofing.Contreventement.FoundationType==FoundationType.SlabOnGround;
+        bool b=roofing.Contreventement.FoundationType==FoundationType.Fixed;
         return new List<Characteristic> {
             new AssemblyChar(1),
             new SupportChar(0,new DegreesOfFreedom()
@@ -70,9 +70,9 @@ public sealed class Building1ColumnRight(double kBucklingY, double kBucklingZ) :
             BucklingTorsion        = [bucklingT],
             LateralBucklingUp      = [lateral],
             LateralBucklingDown    = [lateral],
-            IsStabilisingForce     = StabilisingForceType.StabilisedAtEnds,
-            LateralBucklingType    = LateralBucklingType.PurlinFerme,
-            interactionInstabilityType = InteractionInstabilitiesType.Dispersed
+            IsStabilisingForce     = StabilisingForceType.Neutral,
+            LateralBucklingType    = LateralBucklingType.CorrectedLateralBuckling,
+            interactionInstabilityType = InteractionInstabilitiesType.AnnexA
         };
     }
 

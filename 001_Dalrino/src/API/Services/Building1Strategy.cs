@@ -36,7 +36,7 @@ namespace Dalrino.API.Services
             // bottom the right column section.
             SteelSection left = SteelSection.GetByTypeAndName(memberSections[GantryMemberType.Beam].Section.ProfileType, memberSections[GantryMemberType.Beam].Section.Name);
             SteelSection top = SteelSection.GetByTypeAndName(memberSections[GantryMemberType.Column].Section.ProfileType, memberSections[GantryMemberType.Column].Section.Name);
-            SteelSection bottom = SteelSection.GetByTypeAndName(memberSections[GantryMemberType.ColumRight].Section.ProfileType, memberSections[GantryMemberType.ColumRight].Section.Name);
+            SteelSection bottom = SteelSection.GetByTypeAndName(memberSections[GantryMemberType.ColumnRight].Section.ProfileType, memberSections[GantryMemberType.ColumnRight].Section.Name);
             // One material, the beam's, is applied to both columns and the beam in the buckling
             // calculation.
             SteelMaterial material = SteelMaterial.GetByNameAndStandard(memberSections[GantryMemberType.Beam].Material.Name,
@@ -63,7 +63,7 @@ namespace Dalrino.API.Services
             // Frame-bracing sections replace the default factors only for an articulated
             // foundation; any other foundation, or no frame bracing, falls through to the constant
             // values.
-            if (foundation == FoundationType.Articulated && beamsByFrameBracing != null)
+            if (foundation == FoundationType.Palee && beamsByFrameBracing != null)
             {
                 int directionalPlateIndex = casingStructureRoofingBracing!.IndexCBV;
                 // The braced frame length is the distance between the x positions of plate
@@ -84,7 +84,7 @@ namespace Dalrino.API.Services
             {
                 // Pin gives 1.0 and every other foundation gives 2.0, so a fixed foundation
                 // without this bracing also gets 2.0.
-                double columnFixationStyle = foundation == FoundationType.Pin ? 1.0 : 2.0;
+                double columnFixationStyle = foundation == FoundationType.CroixDeSaintAndre ? 1.0 : 2.0;
 
 
                 alphaleft = columnFixationStyle;
@@ -95,7 +95,7 @@ namespace Dalrino.API.Services
             List<MemberParameters> member =
             [
                 new Building1ColumnLeft(alphaTop , alphaleft).Build(typedInput, position, theta, roofing, memberSections[GantryMemberType.Column]),
-                new Building1ColumnRight(alphaBottom, alpharight).Build(typedInput, position, theta, roofing, memberSections[GantryMemberType.ColumRight]),
+                new Building1ColumnRight(alphaBottom, alpharight).Build(typedInput, position, theta, roofing, memberSections[GantryMemberType.ColumnRight]),
                 beam.Build(typedInput, position, theta, roofing, memberSections[GantryMemberType.Beam])
                 ];
             // Cleats are built from the beam's purlin assembly points and added after the two

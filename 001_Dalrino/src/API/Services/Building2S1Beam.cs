@@ -90,7 +90,7 @@ public sealed class Building2S1Beam : GantryMemberBase<Building2S1GantryInput>
                 characteristics.Add(new AssemblyChar(braceEaveTL));
                 leftExtra = braceEaveTL;
                 break;
-            case EndConnectionType.Overhang:
+            case EndConnectionType.Haunch:
                 // rB is measured from the left end, so the haunch spans [0, rB].
                 rB = Af(input.HaunchLengthLeft / slopeL);
                 characteristics.Add(new HaunchChar(rB, 0, 1, true));
@@ -111,7 +111,7 @@ public sealed class Building2S1Beam : GantryMemberBase<Building2S1GantryInput>
                 characteristics.Add(new AssemblyChar(braceEaveSR));
                 rightExtra = braceEaveSR;
                 break;
-            case EndConnectionType.Overhang:
+            case EndConnectionType.Haunch:
                 // rE is measured back from the right end, so the haunch spans [rE, 1].
                 rE = At(1.0 - input.HaunchLengthRight / slopeR);
                 characteristics.Add(new HaunchChar(rE, 1, 1, true));
@@ -161,14 +161,14 @@ public sealed class Building2S1Beam : GantryMemberBase<Building2S1GantryInput>
         // Down-side lateral buckling starts from the end and brace supports only. Purlins restrain
         // the upper flange, so they count for the lower side only near haunches.
         double[] lateralBucklingPointsUp = evalPointsL.Distinct().OrderBy(d => d).ToArray();
-        if (input.ConnectionTypeLeft == EndConnectionType.Overhang)
+        if (input.ConnectionTypeLeft == EndConnectionType.Haunch)
         {
             lateralBucklingPointsUp = lateralBucklingPointsUp
                 .Append(purlinLPositions.First(d => d > rB))
                 .Append(purlinLPositions.Last())
                 .Distinct().OrderBy(d => d).ToArray();
         }
-        if (input.ConnectionTypeRight == EndConnectionType.Overhang)
+        if (input.ConnectionTypeRight == EndConnectionType.Haunch)
         {
             lateralBucklingPointsUp = lateralBucklingPointsUp
                 .Append(purlinRPositions.Last(d => d < rE))
@@ -181,19 +181,19 @@ public sealed class Building2S1Beam : GantryMemberBase<Building2S1GantryInput>
         var context = new SteelVerificationMemberContext
         {
             BucklingY = ComputeIntervalsY(_εBraceL, _εBraceR, totalSlope, kz),
-            BucklingZ = GantryMemberHelper.Buckling(evalPointsR, totalSlope),
-            BucklingTorsion = GantryMemberHelper.Buckling(evalPointsR, totalSlope),
-            LateralBucklingUp = GantryMemberHelper.LateralBuckling(evalPointsR, totalSlope),
-            LateralBucklingDown = GantryMemberHelper.LateralBuckling(lateralBucklingPointsUp, totalSlope),
-            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.EliminatedOnBeamsOnly,
-            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Only,
+            BucklingZ = GantryBuckling.BuildIntervals(evalPointsR, totalSlope),
+            BucklingTorsion = GantryBuckling.BuildIntervals(evalPointsR, totalSlope),
+            LateralBucklingUp = GantryBuckling.BuildLateralIntervals(evalPointsR, totalSlope),
+            LateralBucklingDown = GantryBuckling.BuildLateralIntervals(lateralBucklingPointsUp, totalSlope),
+            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.Destabilising,
+            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Default,
             interactionInstabilityType = _family?.InteractionInstabilities ?? default,
             VerificationProfileOverride = _family?.VerificationProfileOverride
         };
 
         return new MemberParameters(
             member, context,
-            GantryMemberHelper.DetailedVerificationDegree(evalPointsR, evalPointsL, totalSlope, true),
+            GantryBuckling.BuildBeamSlsContext(evalPointsR, evalPointsL, totalSlope, true),
             GantryMemberType.Beam);
     }
 

@@ -16,7 +16,7 @@ public sealed class Building2S1BraceLeft : GantryMemberBase<Building2S1GantryInp
 
     public Building2S1BraceLeft(MemberFamily? family = null) => _family = family;
 
-    public override GantryMemberType MemberType => GantryMemberType.Strut;
+    public override GantryMemberType MemberType => GantryMemberType.BraceLeft;
 
     public override string GetMemberName(Building2S1GantryInput input) => "Contrefiche(Gauche)";
 
@@ -71,8 +71,8 @@ public sealed class Building2S1BraceLeft : GantryMemberBase<Building2S1GantryInp
             BucklingTorsion = [bucklingZ],
             LateralBucklingUp = [lateralBuckling],
             LateralBucklingDown = [lateralBuckling],
-            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.EliminatedBothSides,
-            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Only,
+            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.Neutral,
+            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Default,
             interactionInstabilityType = _family?.InteractionInstabilities ?? default,
             VerificationProfileOverride = _family?.VerificationProfileOverride
         };

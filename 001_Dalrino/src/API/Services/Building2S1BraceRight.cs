@@ -22,7 +22,7 @@ public sealed class Building2S1BraceRight : GantryMemberBase<Building2S1GantryIn
 
     public Building2S1BraceRight(MemberFamily? family = null) => _family = family;
 
-    public override GantryMemberType MemberType => GantryMemberType.BRACE;
+    public override GantryMemberType MemberType => GantryMemberType.BraceRight;
 
     public override string GetMemberName(Building2S1GantryInput input) => "brace_R";
 
@@ -85,8 +85,8 @@ public sealed class Building2S1BraceRight : GantryMemberBase<Building2S1GantryIn
             BucklingTorsion = [bucklingT],
             LateralBucklingUp = [latBuck],
             LateralBucklingDown = [latBuck],
-            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.SupportToBeam,
-            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.GenericMethod,
+            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.Neutral,
+            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Default,
             interactionInstabilityType = _family?.InteractionInstabilities ?? default,
             VerificationProfileOverride = _family?.VerificationProfileOverride,
         };

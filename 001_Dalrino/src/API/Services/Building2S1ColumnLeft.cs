@@ -30,7 +30,7 @@ public sealed class Building2S1ColumnLeft : GantryMemberBase<Building2S1GantryIn
         _family = family;
     }
 
-    public override GantryMemberType MemberType => GantryMemberType.COLUMNLEFT;
+    public override GantryMemberType MemberType => GantryMemberType.ColumnLeft;
 
     public override string GetMemberName(Building2S1GantryInput input) => "pol";
 
@@ -67,7 +67,7 @@ public sealed class Building2S1ColumnLeft : GantryMemberBase<Building2S1GantryIn
         // points from GetPoints, since assembly positions are divided by it.
         double lengthC = input.HeightAtJunction - L * Math.Sin(angleRad) + input.FootingDepthLeft;
         
-        if (input.ConnectionTypeLeft == EndConnectionType.Connected)
+        if (input.ConnectionTypeLeft == EndConnectionType.Brace)
         {
             // Relative position of the brace connection, measured from the footing; e.g. brace at
             // 5, footing 1, length 8 gives 0.75. Only added when the brace is connected on this
@@ -126,8 +126,8 @@ public sealed class Building2S1ColumnLeft : GantryMemberBase<Building2S1GantryIn
             BucklingTorsion = [bucklingT],
             LateralBucklingUp = [latBuck],
             LateralBucklingDown = [latBuck],
-            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.SupportToBeam,
-            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.GenericMethod,
+            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.Neutral,
+            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Default,
             interactionInstabilityType = _family?.InteractionInstabilities ?? default,
             VerificationProfileOverride = _family?.VerificationProfileOverride,
         };

@@ -31,7 +31,7 @@ public sealed class Building2S1ColumnRight : GantryMemberBase<Building2S1GantryI
         _family = family;
     }
 
-    public override GantryMemberType MemberType => GantryMemberType.COLUMNRIGHT;
+    public override GantryMemberType MemberType => GantryMemberType.ColumnRight;
 
     public override string GetMemberName(Building2S1GantryInput input) => "pend";
 
@@ -65,7 +65,7 @@ public sealed class Building2S1ColumnRight : GantryMemberBase<Building2S1GantryI
         // zero length would divide by zero.
         double lengthC = input.HeightAtJunction - L * Math.Sin(angleRad) + input.FootingDepthRight;
         
-        if (input.ConnectionTypeRight == EndConnectionType.Connected)
+        if (input.ConnectionTypeRight == EndConnectionType.Brace)
         {
             // Brace connection as a fraction of the length from the bottom point; only present
             // when the right side is connected.
@@ -121,8 +121,8 @@ public sealed class Building2S1ColumnRight : GantryMemberBase<Building2S1GantryI
             BucklingTorsion = [bucklingT],
             LateralBucklingUp = [latBuck],
             LateralBucklingDown = [latBuck],
-            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.SupportToBeam,
-            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.GenericMethod,
+            IsStabilisingForce = _family?.StabilisingForce ?? StabilisingForceType.Neutral,
+            LateralBucklingType = _family?.LateralBuckling ?? LateralBucklingType.Default,
             interactionInstabilityType = _family?.InteractionInstabilities ?? default,
             VerificationProfileOverride = _family?.VerificationProfileOverride,
         };

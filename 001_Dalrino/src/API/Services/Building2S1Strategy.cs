@@ -14,7 +14,7 @@ namespace Dalrino.API.Services;
 
 public sealed class Building2S1Strategy : IGantryStrategy
 {
-    public GantryType Type => GantryType.Building2Slopes1Columns1;
+    public GantryType Type => GantryType.Building2S1;
 
     public List<MemberParameters> Build(IGantryInput input, RoofingInput roofing)
     {
@@ -55,7 +55,7 @@ public sealed class Building2S1Strategy : IGantryStrategy
 
         // colonne 
         var foundationType = roofing.Contreventement.FoundationType;
-        bool IsCB = foundationType == FoundationType.CrossBracing;
+        bool IsCB = foundationType == FoundationType.Fixed;
         double betaColL = BetaBiAppuyee(slopeLeft, beam, baseLeft, colL, mat, IsCB);
         double betaColR = BetaBiAppuyee(slopeRight, beam, baseRight, colR, mat, IsCB);
         double betaBeam = BetaBiAppuyee(slopeTotal, beam, baseLeft, colL, baseRight, colR, mat, IsCB);
@@ -82,7 +82,7 @@ public sealed class Building2S1Strategy : IGantryStrategy
         {
             // Without a palée frame, the bracing factor is fixed at 1 for Single foundations and 2
             // for every other type.
-            betaCbv = foundationType == FoundationType.Single ? 1 : 2;
+            betaCbv = foundationType == FoundationType.CroixDeSaintAndre ? 1 : 2;
             betaCbvr = betaCbv;
         }
 
@@ -110,11 +110,11 @@ public sealed class Building2S1Strategy : IGantryStrategy
 
 
         if (gantry.ConnectionTypeLeft == EndConnectionType.Brace)
-            members.Add(new Building2S1BraceLeft(S2(GantryMemberType.LeftBrace)).Build(gantry, x, thetaLeft,
-                roofing, S(GantryMemberType.LeftBrace)));
+            members.Add(new Building2S1BraceLeft(S2(GantryMemberType.BraceLeft)).Build(gantry, x, thetaLeft,
+                roofing, S(GantryMemberType.BraceLeft)));
         if (gantry.ConnectionTypeRight == EndConnectionType.Brace)
-            members.Add(new Building2S1BraceRight(S2(GantryMemberType.RightBrace)).Build(gantry,  x, thetaRight, roofing,
-                S(GantryMemberType.RightBrace)));
+            members.Add(new Building2S1BraceRight(S2(GantryMemberType.BraceRight)).Build(gantry,  x, thetaRight, roofing,
+                S(GantryMemberType.BraceRight)));
 
         // Cleats au niveau du sommet
         {

@@ -15,7 +15,7 @@ using Dalrino.Core.StructureDesign.Eurocode3;
 /// </summary>
 public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGantryInput>
 {
-    public override GantryMemberType MemberType => GantryMemberType.ExternalGantryGlassColumn;
+    public override GantryMemberType MemberType => GantryMemberType.BeamLeft;
 
     public override string GetMemberName(ButterflyCanopyGantryInput input) => "Gantry beam left";
 
@@ -56,7 +56,7 @@ public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGa
 
         switch (input.ConnectionTypeLeft)
         {
-            case EndConnectionType.Hinged:
+            case EndConnectionType.Brace:
                 // Because leftGutter minus leftBrace equals BraceShiftLeft, this is BraceShiftLeft
                 // / leftGutter, measured from the tip.
                 double pos = 1.0 - leftBrace / leftGutter;
@@ -101,7 +101,7 @@ public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGa
         // connection type leaves the junction alone.
         return input.ConnectionTypeLeft switch
         {
-            EndConnectionType.Hinged => new double[] { 1.0 - leftBrace / leftGutter, 1.0 }.OrderBy(c => c).ToArray(),
+            EndConnectionType.Brace => new double[] { 1.0 - leftBrace / leftGutter, 1.0 }.OrderBy(c => c).ToArray(),
             EndConnectionType.Haunch => new double[] { 1.0 - input.HaunchLengthLeft / leftGutter, 1.0 }
                 .OrderBy(c => c).ToArray(),
             _ => [1.0]
@@ -116,7 +116,7 @@ public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGa
             roofing.Plates[0].Slope - input.BraceShiftLeft - roofing.Plates[0].CantileverIntegrationSystemLeft;
         return input.ConnectionTypeLeft switch
         {
-            EndConnectionType.Hinged => new double[] { 1.0 - leftBrace / leftGutter, 1.0 }.OrderBy(c => c)
+            EndConnectionType.Brace => new double[] { 1.0 - leftBrace / leftGutter, 1.0 }.OrderBy(c => c)
                 .ToArray(),
             EndConnectionType.Haunch => new double[] { 1.0 - input.HaunchLengthLeft / leftGutter, 1.0 }
                 .OrderBy(c => c)
@@ -142,9 +142,9 @@ public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGa
             BucklingTorsion = BuildBucklingIntervals(fixedY, gutterLength),
             LateralBucklingUp = BuildLateralBucklingIntervals(fixedY, gutterLength),
             LateralBucklingDown = BuildLateralBucklingIntervals(lateralDown, gutterLength),
-            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.Downward,
-            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Free,
-            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.notsubject
+            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.Destabilising,
+            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Default,
+            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned
         };
     }
 

@@ -15,7 +15,7 @@ using Dalrino.Core.StructureDesign.Eurocode3;
 /// </summary>
 public sealed class ButterflyGantryBeamRight : GantryMemberBase<ButterflyCanopyGantryInput>
 {
-    public override GantryMemberType MemberType => GantryMemberType.ExternalGantryGlassColumnRight;
+    public override GantryMemberType MemberType => GantryMemberType.BeamRight;
 
     public override string GetMemberName(ButterflyCanopyGantryInput input) => "Gantry beam right";
 
@@ -52,7 +52,7 @@ public sealed class ButterflyGantryBeamRight : GantryMemberBase<ButterflyCanopyG
 
         switch (input.ConnectionTypeRight)
         {
-            case EndConnectionType.Hinged:
+            case EndConnectionType.Brace:
                 // This equals 1 - BraceShiftRight / rightGutter, so the brace sits BraceShiftRight
                 // back from the tip, measured from the junction end.
                 double pos = rightBrace / rightGutter;
@@ -97,7 +97,7 @@ public sealed class ButterflyGantryBeamRight : GantryMemberBase<ButterflyCanopyG
         // restrains the beam.
         return input.ConnectionTypeRight switch
         {
-            EndConnectionType.Hinged => new[] { 0.0, rightBrace / rightGutter }.OrderBy(c => c).ToArray(),
+            EndConnectionType.Brace => new[] { 0.0, rightBrace / rightGutter }.OrderBy(c => c).ToArray(),
             EndConnectionType.Haunch => new[] { 0.0, input.HaunchLengthRight / rightGutter }
                 .OrderBy(c => c).ToArray(),
             _ => new double[1]
@@ -112,7 +112,7 @@ public sealed class ButterflyGantryBeamRight : GantryMemberBase<ButterflyCanopyG
             roofing.Plates[1].Slope - input.BraceShiftRight - roofing.Plates[1].CantileverIntegrationSystemRight;
         return input.ConnectionTypeRight switch
         {
-            EndConnectionType.Hinged => new[] { 0.0, rightBrace / rightGutter }.OrderBy(c => c)
+            EndConnectionType.Brace => new[] { 0.0, rightBrace / rightGutter }.OrderBy(c => c)
                 .ToArray(),
             EndConnectionType.Haunch => new[] { 0.0, input.HaunchLengthRight / rightGutter }
                 .OrderBy(c => c)
@@ -138,9 +138,9 @@ public sealed class ButterflyGantryBeamRight : GantryMemberBase<ButterflyCanopyG
             BucklingTorsion = BuildBucklingIntervals(fixedY, gutterLength),
             LateralBucklingUp = BuildLateralBucklingIntervals(fixedY, gutterLength),
             LateralBucklingDown = BuildLateralBucklingIntervals(lateralDown, gutterLength),
-            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.Downward,
-            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Free,
-            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.notsubject
+            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.Destabilising,
+            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Default,
+            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned
         };
     }
 

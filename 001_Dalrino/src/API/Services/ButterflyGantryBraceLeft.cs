@@ -13,7 +13,7 @@ using Dalrino.Core.StructureDesign.Eurocode3;
 /// </summary>
 public sealed class ButterflyGantryBraceLeft : GantryMemberBase<ButterflyCanopyGantryInput>
 {
-    public override GantryMemberType MemberType => GantryMemberType.ExternalGantryFuronGlassColumn;
+    public override GantryMemberType MemberType => GantryMemberType.BraceLeft;
 
     public override string GetMemberName(ButterflyCanopyGantryInput input) => "Gantry brace left";
 
@@ -68,9 +68,9 @@ public sealed class ButterflyGantryBraceLeft : GantryMemberBase<ButterflyCanopyG
             BucklingTorsion = [torsion],
             LateralBucklingUp = [lateral],
             LateralBucklingDown = [lateral],
-            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.None,
-            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Free,
-            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.notsubject
+            IsStabilisingForce = Dalrino.Contracts.StructureDesign.StabilisingForceType.Neutral,
+            LateralBucklingType = Dalrino.Contracts.StructureDesign.LateralBucklingType.Default,
+            interactionInstabilityType = Dalrino.Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned
         };
     }
 

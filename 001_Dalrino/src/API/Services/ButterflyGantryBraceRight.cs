@@ -90,11 +90,11 @@ namespace Dalrino.API.Services
             };
             var lt = new IntervalLateralBuckling(
                 sectionLength:   memberLength,
-                cZG:             1.0,
-                cZD:             1.0,
-                k:               1.0,
-                c1:              1.0,
-                K_Z_SP:          0.0);
+                cm1:             1.0,
+                cm2:             1.0,
+                K:               1.0,
+                end:             1.0,
+                start:           0.0);
 
             // The same interval object serves both buckling axes.
             return new SteelVerificationMemberContext
@@ -104,9 +104,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion            = [ls],
                 LateralBucklingUp          = [lt],
                 LateralBucklingDown        = [lt],
-                IsStabilisingForce         = StabilisingForceType.Continuous,
-                LateralBucklingType        = LateralBucklingType.ClosedCrossSection,
-                interactionInstabilityType = InteractionInstabilitiesType.None,
+                IsStabilisingForce         = StabilisingForceType.Neutral,
+                LateralBucklingType        = LateralBucklingType.Default,
+                interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
             };
         }
 

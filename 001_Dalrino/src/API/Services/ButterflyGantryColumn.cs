@@ -98,11 +98,11 @@ namespace Dalrino.API.Services
             };
             var lt = new IntervalLateralBuckling(
                 sectionLength: memberLength,
-                cZG: 1.0,
-                cZD: 1.0,
-                k:   1.0,
-                c1:  1.0,
-                K_Z_SP: 0.0);
+                cm1: 1.0,
+                cm2: 1.0,
+                K:   1.0,
+                end: 1.0,
+                start: 0.0);
 
             return new SteelVerificationMemberContext
             {
@@ -111,9 +111,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion            = [z],
                 LateralBucklingUp          = [lt],
                 LateralBucklingDown        = [lt],
-                IsStabilisingForce         = StabilisingForceType.Continuous,
-                LateralBucklingType        = LateralBucklingType.ClosedCrossSection,
-                interactionInstabilityType = InteractionInstabilitiesType.None,
+                IsStabilisingForce         = StabilisingForceType.Neutral,
+                LateralBucklingType        = LateralBucklingType.Default,
+                interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
             };
         }
 

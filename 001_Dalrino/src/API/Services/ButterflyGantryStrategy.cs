@@ -52,12 +52,12 @@ namespace Dalrino.API.Services
             };
 
             // A brace and its section lookup happen only for a hinged end connection.
-            if (bgInput.ConnectionTypeLeft == EndConnectionType.Hinged)
+            if (bgInput.ConnectionTypeLeft == EndConnectionType.Brace)
                 result.Add(new ButterflyGantryBraceLeft().Build(
                     bgInput, x, angleLeft, roofing,
                     sections[GantryMemberType.BraceLeft]));
 
-            if (bgInput.ConnectionTypeRight == EndConnectionType.Hinged)
+            if (bgInput.ConnectionTypeRight == EndConnectionType.Brace)
                 result.Add(new ButterflyGantryBraceRight().Build(
                     bgInput, x, angleRight, roofing,
                     sections[GantryMemberType.BraceRight]));

@@ -55,9 +55,9 @@ public sealed class CroixDeSaintAndreDirector
     /// Both ends are fixed points about both axes for the whole member length.
     /// </summary>
     private static MemberParameters WrapMember(Member member, uint colorRgb)
-        => MemberParametersBuilder.Create(member.GetMemberLength())
-            .WithFixedPointsY(new[] { 0.0, 1.0 })
-            .WithFixedPointsZ(new[] { 0.0, 1.0 })
+        => MemberParameterBuilder.Create(member.GetMemberLength())
+            .WithBucklingY(new[] { 0.0, 1.0 })
+            .WithBucklingZ(new[] { 0.0, 1.0 })
             .Build(member, colorRgb);
 
     public static List<(Point PStart, Point PEnd)> GetAllPointDiagonal(LoadingPlate plate, RoofingInput main)

@@ -105,9 +105,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion            = BuildBucklingIntervals(y, mlength),
                 LateralBucklingUp          = BuildLateralBucklingIntervals(lt, mlength),
                 LateralBucklingDown        = BuildLateralBucklingIntervals(y, mlength),
-                IsStabilisingForce         = StabilisingForceType.Bilateral,
-                LateralBucklingType        = LateralBucklingType.ClosedCrossSection,
-                interactionInstabilityType = InteractionInstabilitiesType.None,
+                IsStabilisingForce         = StabilisingForceType.Destabilising,
+                LateralBucklingType        = LateralBucklingType.Default,
+                interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
             };
         }
 

@@ -13,7 +13,7 @@ namespace Dalrino.API.Services
     /// </summary>
     public sealed class DoubleGantryBraceLeft : GantryMemberBase<DoubleCanpyGantryInput>
     {
-        public override GantryMemberType MemberType => GantryMemberType.BRACE_LEFT;
+        public override GantryMemberType MemberType => GantryMemberType.BraceLeft;
 
         public override string GetMemberName(DoubleCanpyGantryInput input) => "Diagonale portique double versant gauche";
 
@@ -129,9 +129,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion = bucklingTorsion,
                 LateralBucklingUp = lateralBucklingDown,
                 LateralBucklingDown = lateralBucklingDown,
-                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.UPPER_FLANGE,
-                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.UNBRACED,
-                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.COUPLING,
+                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.Neutral,
+                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.Default,
+                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned,
 
             };
 

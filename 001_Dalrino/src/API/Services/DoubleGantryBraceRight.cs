@@ -13,7 +13,7 @@ namespace Dalrino.API.Services
     /// </summary>
     public sealed class DoubleGantryBraceRight : GantryMemberBase<DoubleCanpyGantryInput>
     {
-        public override GantryMemberType MemberType => GantryMemberType.BRACE_RIGHT;
+        public override GantryMemberType MemberType => GantryMemberType.BraceRight;
 
         public override string GetMemberName(DoubleCanpyGantryInput input) => "Diagonale portique double versant droit";
 
@@ -112,9 +112,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion = bucklingTorsion,
                 LateralBucklingUp = lateralBuckling,
                 LateralBucklingDown = lateralBuckling,
-                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.UPPER_FLANGE,
-                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.UNBRACED,
-                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.COUPLING,
+                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.Neutral,
+                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.Default,
+                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned,
             };
         }
         public override SlsMemberContext GetSLSContext(DoubleCanpyGantryInput input, double angleRad, RoofingInput roofing,

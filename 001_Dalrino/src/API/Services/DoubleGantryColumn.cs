@@ -14,7 +14,7 @@ namespace Dalrino.API.Services
     /// </summary>
     public sealed class DoubleGantryColumn : GantryMemberBase<DoubleCanpyGantryInput>
     {
-        public override GantryMemberType MemberType => GantryMemberType.COLUMN;
+        public override GantryMemberType MemberType => GantryMemberType.Column;
 
         public override string GetMemberName(DoubleCanpyGantryInput input) => "Poteau central portique double canopée";
 
@@ -127,9 +127,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion = bucklingTorsion,
                 LateralBucklingUp = lateralBucklingUp,
                 LateralBucklingDown = lateralBucklingDown,
-                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.UPPER_FLANGE,
-                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.UNBRACED,
-                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.COUPLING,
+                IsStabilisingForce = Contracts.StructureDesign.StabilisingForceType.Neutral,
+                LateralBucklingType = Contracts.StructureDesign.LateralBucklingType.Default,
+                interactionInstabilityType = Contracts.StructureDesign.InteractionInstabilitiesType.NotConcerned,
             };
         }
         public override SlsMemberContext GetSLSContext(DoubleCanpyGantryInput input, double angleRad, RoofingInput roofing,

@@ -11,7 +11,7 @@ namespace Dalrino.API.Services
     /// <summary>Stratégie double canopée - orchestre les membres spécialisés.</summary>
     public sealed class DoubleGantryStrategy : IGantryStrategy
     {
-        public GantryType Type => GantryType.DOUBLE_CANOPY;
+        public GantryType Type => GantryType.DoubleCanopy;
 
         public List<MemberParameters> Build(IGantryInput input, RoofingInput roofing)
         {
@@ -29,10 +29,10 @@ namespace Dalrino.API.Services
             // Each section is looked up by member type; a missing key throws KeyNotFoundException.
             var members = new List<MemberParameters>
             {
-                new DoubleGantryColumn()     .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.COLUMN]),
-                beam                         .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.BEAM]),
-                new DoubleGantryBraceRight() .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.BRACE_RIGHT]),
-                new DoubleGantryBraceLeft()  .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.BRACE_LEFT]),
+                new DoubleGantryColumn()     .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.Column]),
+                beam                         .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.Beam]),
+                new DoubleGantryBraceRight() .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.BraceRight]),
+                new DoubleGantryBraceLeft()  .Build(doubleCanopyInput, xPos, angleRad, roofing, sections[GantryMemberType.BraceLeft]),
             };
 
             // Cleats are built from the beam's purlin assembly points and added after the frame

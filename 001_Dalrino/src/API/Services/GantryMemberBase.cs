@@ -79,27 +79,27 @@ public abstract class GantryMemberBase<TInput> : IGantryMemberBuilder<TInput>
     }
 
     protected static List<IntervalBuckling> BuildBucklingIntervals(double[] fixedPoints, double span)
-        => new BucklingIntervalOptions(fixedPoints, span).Create();
+        => GantryBuckling.BuildIntervals(fixedPoints, span);
 
     protected static List<IntervalLateralBuckling> BuildLateralBucklingIntervals(double[] fixedPoints, double span)
-        => new LateralBucklingIntervalOptions(fixedPoints, span).Create();
+        => GantryBuckling.BuildLateralIntervals(fixedPoints, span);
 
     /// <summary>
     /// Displacement intervals skip the end points, which are the supports.
     /// </summary>
     protected static List<IntervalDisplacements> BuildDisplacementIntervals(double[] fixedPoints, double span)
-        => new DisplacementIntervalOptions(fixedPoints, span, ignoreHeaderFootPoints: true).Create();
+        => GantryBuckling.BuildIntervalsSLS(fixedPoints, span);
 
     protected static SlsMemberContext BuildColumnSlsContext(double memberLength)
-        => new ColumnSlsOptions(memberLength).Create();
+        => GantryBuckling.BuildColumnSlsContext(memberLength);
 
     protected static SlsMemberContext BuildBraceSlsContext(double memberLength)
-        => new BraceSlsOptions(memberLength).Create();
+        => GantryBuckling.BuildColumnBraceSlsContext(memberLength);
 
     /// <summary>
     /// Beam serviceability limits take both sets of fixed points over the same span and also skip
     /// the end points.
     /// </summary>
     protected static SlsMemberContext BuildBeamSlsContext(double[] fixedY, double[] fixedZ, double span)
-        => new BeamSlsOptions(fixedY, fixedZ, span, ignoreHeaderFootPoints: true).Create();
+        => GantryBuckling.BuildBeamSlsContext(fixedY, fixedZ, span);
 }

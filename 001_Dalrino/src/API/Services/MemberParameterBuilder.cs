@@ -22,6 +22,7 @@ namespace Dalrino.API.Services
         private readonly SteelVerificationMemberContext context;
         private double[] slsBucklingPositions;
         private double[] slsSupportPositions;
+        private double[][] releases = [[], [], [], []];
 
         private MemberParameterBuilder(double length)
         {
@@ -34,9 +35,9 @@ namespace Dalrino.API.Services
                 BucklingTorsion = new(),
                 LateralBucklingUp = new(),
                 LateralBucklingDown = new(),
-                IsStabilisingForce = StabilisingForceType.None,
-                LateralBucklingType = LateralBucklingType.Bending,
-                interactionInstabilityType = InteractionInstabilitiesType.None
+                IsStabilisingForce = StabilisingForceType.Neutral,
+                LateralBucklingType = LateralBucklingType.Default,
+                interactionInstabilityType = InteractionInstabilitiesType.NotConcerned
             };
         }
 
@@ -46,11 +47,11 @@ namespace Dalrino.API.Services
         /// Each With* replaces any earlier value, so when a method is called twice, only the last
         /// call counts.
         /// </summary>
-        public MemberParameterBuilder WithBucklingY(double[] positions) { context.BucklingY = DesignParameters.GetBucklingDesignValues(positions, memberLength); return this; }
-        public MemberParameterBuilder WithBucklingZ(double[] positions) { context.BucklingZ = DesignParameters.GetBucklingDesignValues(positions, memberLength); return this; }
-        public MemberParameterBuilder WithBucklingTorsion(double[] positions) { context.BucklingTorsion = DesignParameters.GetBucklingDesignValues(positions, memberLength); return this; }
-        public MemberParameterBuilder WithLateralBucklingUp(double[] positions) { context.LateralBucklingUp = DesignParameters.GetLateralBucklingDesignValues(positions, memberLength); return this; }
-        public MemberParameterBuilder WithLateralBucklingDown(double[] positions) { context.LateralBucklingDown = DesignParameters.GetLateralBucklingDesignValues(positions, memberLength); return this; }
+        public MemberParameterBuilder WithBucklingY(double[] positions) { context.BucklingY = GantryBuckling.BuildIntervals(positions, memberLength); return this; }
+        public MemberParameterBuilder WithBucklingZ(double[] positions) { context.BucklingZ = GantryBuckling.BuildIntervals(positions, memberLength); return this; }
+        public MemberParameterBuilder WithBucklingTorsion(double[] positions) { context.BucklingTorsion = GantryBuckling.BuildIntervals(positions, memberLength); return this; }
+        public MemberParameterBuilder WithLateralBucklingUp(double[] positions) { context.LateralBucklingUp = GantryBuckling.BuildLateralIntervals(positions, memberLength); return this; }
+        public MemberParameterBuilder WithLateralBucklingDown(double[] positions) { context.LateralBucklingDown = GantryBuckling.BuildLateralIntervals(positions, memberLength); return this; }
 
         public MemberParameterBuilder WithLateralBucklingType(LateralBucklingType type) { context.LateralBucklingType = type; return this; }
         public MemberParameterBuilder WithInteractionInstabilityType(InteractionInstabilitiesType type) { context.interactionInstabilityType = type; return this; }
@@ -60,6 +61,12 @@ namespace Dalrino.API.Services
         public MemberParameterBuilder WithSlsSupportPositions(double[] positions) { slsSupportPositions = positions; return this; }
 
         /// <summary>
+        /// Positions where the rotations about local y and z, the torsion and the warping are
+        /// released; Build adds one HingeChar per position (Positive at 0, Negative at 1).
+        /// </summary>
+        public MemberParameterBuilder WithReleases(double[] yy, double[] zz, double[] tt, double[] v) { releases = [yy, zz, tt, v]; return this; }
+
+        /// <summary>
         /// Serviceability settings are built only when both the buckling positions and the support
         /// positions have been set. Otherwise slsCtx is null. No member type is passed here, unlike
         /// for purlins.
@@ -67,8 +74,12 @@ namespace Dalrino.API.Services
         public MemberParameters Build(Member member, uint colorRgb = 0u)
         {
             var slsCtx = (slsBucklingPositions != null && slsSupportPositions != null)
-                ? DesignParameters.GetDetailledDesignParameters(slsBucklingPositions, slsSupportPositions, memberLength, true)
+                ? GantryBuckling.BuildBeamSlsContext(slsBucklingPositions, slsSupportPositions, memberLength, true)
                 : null;
+            foreach (var p in releases.SelectMany(r => r).Distinct())
+                new MemberDirector().AddCharacteristic(member, new HingeChar(
+                    new IsHinged(releases[0].Contains(p), releases[1].Contains(p), releases[2].Contains(p), releases[3].Contains(p)),
+                    p, p < 0.5 ? Direction.Positive : Direction.Negative));
             return new MemberParameters(member, context, slsCtx) { ColorRgb = colorRgb };
         }
     }

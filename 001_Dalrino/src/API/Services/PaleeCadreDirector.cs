@@ -69,15 +69,15 @@ public sealed class PaleeCadreDirector
     static MemberParameters MakeVerticalMP(Member member, uint colorRgb)
     {
         double[] fixedPoints = [0, 1];
-        return member.GetMemberLength().CreateMemberParameters()
-                .SetFixedPanelIndex(fixedPoints)
-                .SetFixedTorsionIndex(fixedPoints)
-                .SetFixedPointsIndex(fixedPoints)
-                .SetReleaseYYIndex(fixedPoints)
-                .SetReleaseZZIndex(fixedPoints)
-                .SetReleaseTTIndex([0])
-                .SetReleaseVIndex([0])
-                .ToMemberParameters(member, colorRgb);
+        return MemberParameterBuilder.Create(member.GetMemberLength())
+                .WithLateralBucklingUp(fixedPoints).WithLateralBucklingDown(fixedPoints)
+                .WithBucklingTorsion(fixedPoints)
+                .WithBucklingY(fixedPoints).WithBucklingZ(fixedPoints)
+                .WithReleases(yy: fixedPoints,
+                zz: fixedPoints,
+                tt: [0],
+                v: [0])
+                .Build(member, colorRgb);
     }
 
     /// <summary>
@@ -86,15 +86,15 @@ public sealed class PaleeCadreDirector
     static MemberParameters MakeHorizontalMP(Member member, uint colorRgb)
     {
         double[] fixedPoints = [0, 1];
-        return member.GetMemberLength().CreateMemberParameters()
-                .SetFixedPanelIndex(fixedPoints)
-                .SetFixedTorsionIndex(fixedPoints)
-                .SetFixedPointsIndex(fixedPoints)
-                .SetReleaseYYIndex(fixedPoints)
-                .SetReleaseZZIndex(fixedPoints)
-                .SetReleaseTTIndex(fixedPoints)
-                .SetReleaseVIndex(fixedPoints)
-                .ToMemberParameters(member, colorRgb);
+        return MemberParameterBuilder.Create(member.GetMemberLength())
+                .WithLateralBucklingUp(fixedPoints).WithLateralBucklingDown(fixedPoints)
+                .WithBucklingTorsion(fixedPoints)
+                .WithBucklingY(fixedPoints).WithBucklingZ(fixedPoints)
+                .WithReleases(yy: fixedPoints,
+                zz: fixedPoints,
+                tt: fixedPoints,
+                v: fixedPoints)
+                .Build(member, colorRgb);
     }
 
     /// <summary>

@@ -107,14 +107,14 @@ namespace Dalrino.API.Services
                     BucklingY = new(), BucklingZ = new(),
                     BucklingTorsion = new(), LateralBucklingUp = new(),
                     LateralBucklingDown = new(),
-                    IsStabilisingForce = StabilisingForceType.None,
-                    LateralBucklingType = LateralBucklingType.Bending,
-                    interactionInstabilityType = InteractionInstabilitiesType.Bending
+                    IsStabilisingForce = StabilisingForceType.Neutral,
+                    LateralBucklingType = LateralBucklingType.Default,
+                    interactionInstabilityType = InteractionInstabilitiesType.AnnexB
                 };
                 // The serviceability settings use the gantry positions as supports and the union
                 // of gantries, lierne points and the bracing point as restraints. The final false
                 // flag differs from the true passed by MemberParameterBuilder.
-                var slsCtx = DesignParameters.GetDetailledDesignParameters(bucklingToPurlins, plate.GantriesPositions, mLength, false);
+                var slsCtx = GantryBuckling.BuildBeamSlsContext(bucklingToPurlins, plate.GantriesPositions, mLength, false);
                 // PurlinVersantIndex is always 0 here because there is only one slope.
                 purlins.Add(new MemberParameters(purlin, ctx, slsCtx, GantryMemberType.Purlin)
                 {ColorRgb = purlinInput.ColorRgb, PurlinVersantIndex = 0});
@@ -189,11 +189,11 @@ namespace Dalrino.API.Services
                         BucklingY = new(), BucklingZ = new(),
                         BucklingTorsion = new(), LateralBucklingUp = new(),
                         LateralBucklingDown = new(),
-                        IsStabilisingForce = StabilisingForceType.None,
-                        LateralBucklingType = LateralBucklingType.Bending,
-                        interactionInstabilityType = InteractionInstabilitiesType.Bending
+                        IsStabilisingForce = StabilisingForceType.Neutral,
+                        LateralBucklingType = LateralBucklingType.Default,
+                        interactionInstabilityType = InteractionInstabilitiesType.AnnexB
                     };
-                    var slsCtx = DesignParameters.GetDetailledDesignParameters(bucklingToPurlins, plate.GantriesPositions, mLength, false);
+                    var slsCtx = GantryBuckling.BuildBeamSlsContext(bucklingToPurlins, plate.GantriesPositions, mLength, false);
                     // Unlike the one-slope path, the slope index j is recorded here.
                     purlins.Add(new MemberParameters(purlin, ctx, slsCtx, GantryMemberType.Purlin)
                         {ColorRgb = purlinInput.ColorRgb, PurlinVersantIndex = j});

@@ -17,7 +17,7 @@ namespace Dalrino.API.Services;
 /// </summary>
 public sealed class SimpleGantryBeam : GantryMemberBase<SimpleCanopyGantryInput>
 {
-    public override GantryMemberType MemberType => GantryMemberType.MainGirder;
+    public override GantryMemberType MemberType => GantryMemberType.Beam;
 
     public override string GetMemberName(SimpleCanopyGantryInput input) => SR.MainGirder;
 
@@ -101,9 +101,9 @@ public sealed class SimpleGantryBeam : GantryMemberBase<SimpleCanopyGantryInput>
             BucklingTorsion = BuildBucklingIntervals(tmpFracPosZ, d_length),
             LateralBucklingUp = BuildLateralBucklingIntervals(scl, d_length),
             LateralBucklingDown = BuildLateralBucklingIntervals(tmpFracPosZ, d_length),
-            IsStabilisingForce = StabilisingForceType.AllElements,
-            LateralBucklingType = LateralBucklingType.Free,
-            interactionInstabilityType = InteractionInstabilitiesType.None,
+            IsStabilisingForce = StabilisingForceType.Destabilising,
+            LateralBucklingType = LateralBucklingType.Default,
+            interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
         };
     }
 

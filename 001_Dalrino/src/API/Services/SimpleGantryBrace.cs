@@ -76,9 +76,9 @@ public sealed class SimpleGantryBrace : GantryMemberBase<SimpleCanopyGantryInput
             BucklingTorsion = new List<IntervalBuckling> { intervalTors },
             LateralBucklingUp = new List<IntervalLateralBuckling> { lateralBucklingInterval },
             LateralBucklingDown = new List<IntervalLateralBuckling> { lateralBucklingInterval },
-            IsStabilisingForce = StabilisingForceType.None,
-            LateralBucklingType = LateralBucklingType.Free,
-            interactionInstabilityType = InteractionInstabilitiesType.None,
+            IsStabilisingForce = StabilisingForceType.Neutral,
+            LateralBucklingType = LateralBucklingType.Default,
+            interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
         };
     }
 

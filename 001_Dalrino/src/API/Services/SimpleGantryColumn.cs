@@ -85,9 +85,9 @@ public sealed class SimpleGantryColumn : GantryMemberBase<SimpleCanopyGantryInpu
             BucklingTorsion = new List<IntervalBuckling> { intervalTors },
             LateralBucklingUp = new List<IntervalLateralBuckling> { lateralBucklingInterval },
             LateralBucklingDown = new List<IntervalLateralBuckling> { lateralBucklingInterval },
-            IsStabilisingForce = StabilisingForceType.None,
-            LateralBucklingType = LateralBucklingType.Free,
-            interactionInstabilityType = InteractionInstabilitiesType.None,
+            IsStabilisingForce = StabilisingForceType.Neutral,
+            LateralBucklingType = LateralBucklingType.Default,
+            interactionInstabilityType = InteractionInstabilitiesType.NotConcerned,
         };
     }
 

@@ -8,7 +8,7 @@ namespace Dalrino.API.Services;
 
 public sealed class SimpleGantryStrategy : IGantryStrategy
 {
-    public GantryType Type => GantryType.SimpleGantry;
+    public GantryType Type => GantryType.SimpleCanopy;
 
     public List<Dalrino.Core.Services.MemberParameters> Build(IGantryInput input, RoofingInput roofing)
     {
@@ -26,7 +26,7 @@ public sealed class SimpleGantryStrategy : IGantryStrategy
         var parameters = new List<Dalrino.Core.Services.MemberParameters>
         {
             new SimpleGantryColumn().Build(simple, position, angleRadian, roofing, sections[GantryMemberType.Column]),
-            beamDirector.Build(simple, position, angleRadian, roofing, sections[GantryMemberType.MainGirder]),
+            beamDirector.Build(simple, position, angleRadian, roofing, sections[GantryMemberType.Beam]),
             new SimpleGantryBrace().Build(simple, position, angleRadian, roofing, sections[GantryMemberType.Brace]),
         };
 

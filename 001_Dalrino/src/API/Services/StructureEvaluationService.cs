@@ -187,7 +187,7 @@ public class StructureEvaluationService
                 var croixdesaintAndre = new CroixDeSaintAndreDirector().Build(gantry, roofingInput, boldColor);
                 secondStructure.AddRange(croixdesaintAndre);
 
-            } else if (foudationType == FoundationType.PlateauBeton && paleeCadre != null) {
+            } else if (foudationType == FoundationType.Palee && paleeCadre != null) {
 
                 var palee = new PaleeCadreDirector().Build(paleeCadre, gantry, roofingInput, boldColor);
                 secondStructure.AddRange(palee);

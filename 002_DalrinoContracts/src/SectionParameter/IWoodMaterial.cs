@@ -1,0 +1,6 @@
+namespace Dalrino.Contracts.SectionParameter;
+
+public interface IWoodMaterial : IMaterial
+{
+    WoodType MaterialType { get; }
+}

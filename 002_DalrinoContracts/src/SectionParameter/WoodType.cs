@@ -1,0 +1,6 @@
+namespace Dalrino.Contracts.SectionParameter;
+
+public enum WoodType
+{
+    GluedLaminated
+}
