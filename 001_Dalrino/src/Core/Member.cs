@@ -86,7 +86,12 @@ public class Member
         double k = 1;
         foreach (var m in Characteristics.OfType<MultiplierChar>())
             if (eps >= m.Start - 1e-12 && eps <= m.End + 1e-12) k *= m.Multiplier;
-        return k != 1 ? new MultipliedGeometry(g, k) : g;
+        if (k == 1) return g;
+        // k sections side by side: every area, inertia and modulus times k, the dimensions unchanged
+        return g is SteelSection ss
+            ? new SteelSection(ss.ProfileType, ss.Name, ss.H, ss.B, ss.T_w, ss.T_f, ss.R_1, ss.R_2, k * ss.A, k * ss.A_y, k * ss.A_z,
+                k * ss.I_y, k * ss.I_z, k * ss.I_t, k * ss.I_w, k * ss.Wel_y, k * ss.Wel_z, k * ss.Wpl_y, k * ss.Wpl_z, ss.Y_s, ss.Z_s)
+            : new MultipliedGeometry(g, k);
     }
 
     public IMaterial GetInterpolatedMaterial(double eps)

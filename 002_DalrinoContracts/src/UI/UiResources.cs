@@ -18,7 +18,7 @@ public static class UiResources
     public static string Standard_L => "Angle";
     public static string Profile_L => "Angle";
     public static string L50X50X8 => "L 50×50×8";
-    public static string L150X150X8 => "L 150×150×15";
+    public static string L150X150X8 => "L 150×150×10";
 
     // Bracing
     public static string Cross => "Croix";

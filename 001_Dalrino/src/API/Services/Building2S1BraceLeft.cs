@@ -44,8 +44,8 @@ public sealed class Building2S1BraceLeft : GantryMemberBase<Building2S1GantryInp
         return
         [
             new AssemblyChar(0),
-            new HingeChar(new IsHinged(true, true, true, true), 0, Direction.Up),
-            new HingeChar(new IsHinged(true, true, true, true), 1, Direction.Down),
+            new HingeChar(new IsHinged(true, true, true, true), 0, Direction.Positive),
+            new HingeChar(new IsHinged(true, true, true, true), 1, Direction.Negative),
             new AssemblyChar(1)
         ];
     }

@@ -55,8 +55,8 @@ public sealed class Building2S1BraceRight : GantryMemberBase<Building2S1GantryIn
         return
         [
             new AssemblyChar(0.0),
-            new HingeChar(new IsHinged(true, true, true, true), 0.0, Direction.START_TO_END),
-            new HingeChar(new IsHinged(true, true, true, true), 1.0, Direction.END_TO_START),
+            new HingeChar(new IsHinged(true, true, true, true), 0.0, Direction.Positive),
+            new HingeChar(new IsHinged(true, true, true, true), 1.0, Direction.Negative),
             new AssemblyChar(1.0),
         ];
     }

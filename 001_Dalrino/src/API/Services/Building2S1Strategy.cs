@@ -7,7 +7,6 @@ using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Core;
 using Dalrino.Core.Load;
 using Dalrino.Core.Services;
-using Dalrino.Core.StructureDesign;
 using Dalrino.Core.StructureDesign.Eurocode3;
 
 namespace Dalrino.API.Services;

@@ -39,8 +39,8 @@ public sealed class ButterflyGantryBraceLeft : GantryMemberBase<ButterflyCanopyG
         double angleRad, RoofingInput roofing)
         => new List<Characteristic>
         {
-            new HingeChar(new IsHinged(true, true, true, false), 0.0, Direction.Z),
-            new HingeChar(new IsHinged(true, true, true, false), 1.0, Direction.ZReverse)
+            new HingeChar(new IsHinged(true, true, true, false), 0.0, Direction.Positive),
+            new HingeChar(new IsHinged(true, true, true, false), 1.0, Direction.Negative)
         };
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace Dalrino.API.Services
             // the head (0) and the foot (1).
             return
             [
-                new HingeChar(new IsHinged(true, true, true, false), 0,  Direction.Indirect),
+                new HingeChar(new IsHinged(true, true, true, false), 0,  Direction.Positive),
                 new HingeChar(new IsHinged(true, true, true, false), 1,  Direction.Negative),
             ];
         }

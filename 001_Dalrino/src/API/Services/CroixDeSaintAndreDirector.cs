@@ -19,8 +19,8 @@ public sealed class CroixDeSaintAndreDirector
         // and so no members.
         List<Point[]> pl_roof = gantry switch
         {
-            Building1GantryInput b1 => Building1Strategy.DeterminePL_roof(b1, roofing),
-            Building2S1GantryInput b2 => Building2S1Strategy.DeterminePL_roof(b2, roofing),
+            Building1GantryInput b1 => Building1Strategy.GetPurlinPoints(b1, roofing),
+            Building2S1GantryInput b2 => Building2S1Strategy.GetPointsNsCrossDiagonal(b2, roofing),
             _ => new List<Point[]>()
         };
 

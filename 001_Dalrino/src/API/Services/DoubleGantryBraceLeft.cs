@@ -65,10 +65,10 @@ namespace Dalrino.API.Services
             // Hinges and assemblies are indexed 0 and 1 to match the two points from GetPoints.
             var points = new List<Characteristic>
             {
-                new HingeChar(isHReleasedExtremity,0, Direction.Start),
+                new HingeChar(isHReleasedExtremity,0, Direction.Positive),
                 new AssemblyChar(0),
                 new AssemblyChar(1),
-                new HingeChar(isHReleased,1,Direction.End),
+                new HingeChar(isHReleased,1,Direction.Negative),
             };
             return points;
         }

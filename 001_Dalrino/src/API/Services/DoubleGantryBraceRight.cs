@@ -49,10 +49,10 @@ namespace Dalrino.API.Services
             // Indices 0 and 1 follow point order, so index 0 is the column end here.
             var points = new List<Characteristic>
             {
-                new HingeChar(isHReleasedExtremity,0, Direction.Start),
+                new HingeChar(isHReleasedExtremity,0, Direction.Positive),
                 new AssemblyChar(0),
                 new AssemblyChar(1),
-                new HingeChar(isHReleased,1,Direction.End),
+                new HingeChar(isHReleased,1,Direction.Negative),
             };
 
             return points;

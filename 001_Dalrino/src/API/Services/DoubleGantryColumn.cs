@@ -47,7 +47,7 @@ namespace Dalrino.API.Services
             var points = new List<Characteristic>
             {
                 new AssemblyChar(A),
-                new HingeChar(new IsHinged(false,true,true,false),1,Direction.End),
+                new HingeChar(new IsHinged(false,true,true,false),1,Direction.Negative),
                 new SupportChar(0, new DegreesOfFreedom
                 {
                     IsTranslationXReleased = false,

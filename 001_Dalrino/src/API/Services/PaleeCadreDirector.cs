@@ -24,8 +24,8 @@ public sealed class PaleeCadreDirector
         // The strategies return point sets where index 0 and index 3 give the column's two ends.
         // The beam uses index 3.
         var points = gantry switch{
-            Building1GantryInput g1 => Building1Strategy.ProcessBuiilding1Input1(g1, roofing),
-            Building2S1GantryInput g2 => Building2S1Strategy.ProcessBuiilding2S1Input1(g2, roofing),
+            Building1GantryInput g1 => Building1Strategy.GetPurlinPoints(g1, roofing),
+            Building2S1GantryInput g2 => Building2S1Strategy.GetPointsNsCrossDiagonal(g2, roofing),
             _ => null
         };
         if (points == null)

@@ -91,10 +91,10 @@ public class RoofingDirector
         // ≈ -5.91 and z is raised by ≈ 1.04.
         return 
         [
-            new Point(0, -(allRoofing.Slope - allRoofing.CantileverIntegrationSystemLeft) * Math.Cos(angleInRad), 
+            new Point(0, -(allRoofing.Slope - allRoofing.CantileverIntegrationSystemRight) * Math.Cos(angleInRad), 
                 mainInput.ReferenceHeight + mainInput.AddedHeight + 
                 (allRoofing.Slope - allRoofing.CantileverIntegrationSystemRight ) * Math.Sin(angleInRad)),
-            new Point(totalLength, -(allRoofing.Slope - allRoofing.CantileverIntegrationSystemLeft) * Math.Cos(angleInRad), 
+            new Point(totalLength, -(allRoofing.Slope - allRoofing.CantileverIntegrationSystemRight) * Math.Cos(angleInRad), 
                 mainInput.ReferenceHeight + mainInput.AddedHeight + 
                 (allRoofing.Slope - allRoofing.CantileverIntegrationSystemRight ) * Math.Sin(angleInRad)),
             new Point(totalLength, allRoofing.CantileverIntegrationSystemRight * Math.Cos(angleInRad), 

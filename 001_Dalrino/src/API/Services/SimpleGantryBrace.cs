@@ -53,8 +53,8 @@ public sealed class SimpleGantryBrace : GantryMemberBase<SimpleCanopyGantryInput
         // carries its load mainly axially.
         return new List<Dalrino.Core.Characteristic>
         {
-            new Dalrino.Core.HingeChar(new IsHinged(true, true, true, false), 0, Direction.POSITIVE),
-            new Dalrino.Core.HingeChar(new IsHinged(true, true, true, false), 1, Direction.NEGATIVE),
+            new Dalrino.Core.HingeChar(new IsHinged(true, true, true, false), 0, Direction.Positive),
+            new Dalrino.Core.HingeChar(new IsHinged(true, true, true, false), 1, Direction.Negative),
         };
     }
 

@@ -46,7 +46,7 @@ public sealed class SimpleGantryColumn : GantryMemberBase<SimpleCanopyGantryInpu
         {
             new Dalrino.Core.AssemblyChar(d_closingFac),
             new Dalrino.Core.AssemblyChar(1),
-            new Dalrino.Core.HingeChar(new IsHinged(false, true, true, false), 1, Direction.NEGATIVE),
+            new Dalrino.Core.HingeChar(new IsHinged(false, true, true, false), 1, Direction.Negative),
             new Dalrino.Core.SupportChar(0, new DegreesOfFreedom
             {
                 IsTranslationXReleased = false,

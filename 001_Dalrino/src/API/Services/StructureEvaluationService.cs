@@ -260,7 +260,7 @@ public class StructureEvaluationService
             var preDesignNames = evaluation.GantryMembers.Select(p => p.MemberToFiniteElement.PointsData[0].Geometry.Name).ToList();
 
             var designResult = SteelDesignService.DesignAllFamilies(
-                families, coef, maxUlsIterations, maxSlsIterations, mesh);
+                families, coef, maxUlsIterations, maxSlsIterations, mesh, use, altitude, isSecondOrder);
 
             // Stops as soon as a round changes no section; otherwise the updated input feeds the
             // next Calculate.

@@ -95,11 +95,11 @@ namespace Dalrino.Core.Load
 
             // The negative z makes the snow act downward in global axes. The same value at
             // relative positions 0 and 1 gives a uniform load.
-            var pserForce = new GlobalLinearForce(ForceKind.SnowSerRampant, 1, [
+            var pserForce = new GlobalLinearForce(ForceKind.Snow, 1, [
                 (0, new ForceValue(0, 0, - loadingPser, 0, 0, 0, 0, 0)),
                 (1, new ForceValue(0, 0, - loadingPser, 0, 0, 0, 0, 0))
                 ]);
-            var pnForce = new GlobalLinearForce(ForceKind.SnowNormalRampant, 1, [
+            var pnForce = new GlobalLinearForce(ForceKind.SnowAccidental, 1, [
                 (0, new ForceValue(0, 0,  - loadingPn, 0, 0, 0, 0, 0)),
                 (1, new ForceValue(0, 0,  - loadingPn, 0, 0, 0, 0, 0))
                 ]);
@@ -144,7 +144,8 @@ namespace Dalrino.Core.Load
                 // position 0 or 1.
                 var cmiLifting = i == 0 ? new[] { rightLiftingCoef.Coefficient3, rightLiftingCoef.Coefficient2, rightLiftingCoef.Coefficient1, rightLiftingCoef.Coefficient1 } : new[] { leftLiftingCoef.Coefficient1, leftLiftingCoef.Coefficient1, leftLiftingCoef.Coefficient2, leftLiftingCoef.Coefficient3 };
                 var cmiCollasping = i == 0 ? new[] { rightCollaspingCoef.Coefficient3, rightCollaspingCoef.Coefficient2, rightCollaspingCoef.Coefficient1, rightCollaspingCoef.Coefficient1 } : new[] { leftCollaspingCoef.Coefficient1, leftCollaspingCoef.Coefficient1, leftCollaspingCoef.Coefficient2, leftCollaspingCoef.Coefficient3 };
-                var peakPressure = i == 0 ? windChar.WindCharRight.PeakPressure : windChar.WindCharLeft.PeakPressure;
+                // cp,net is positive downward, against the strip's local z (the plate's upward normal).
+                var peakPressure = -(i == 0 ? windChar.WindCharRight.PeakPressure : windChar.WindCharLeft.PeakPressure);
                 // Front/tail load case numbers are 2i+1 and 2i+2, giving 1 and 2 for the right and
                 // 3 and 4 for the left. They must not clash with the side cases.
                 var WLiftingForce = new Core.LocalLinearForce(ForceKind.Wind, 2 * i + 1, [
@@ -187,7 +188,7 @@ namespace Dalrino.Core.Load
             {
                 // i = 0 => right, i = 1 => left
                 var sign = i == 0 ? 1.00 : -1.00;
-                var peakPressure = i == 0 ? windChar.WindCharSideRight.PeakPressure : windChar.WindCharSideLeft.PeakPressure;
+                var peakPressure = -(i == 0 ? windChar.WindCharSideRight.PeakPressure : windChar.WindCharSideLeft.PeakPressure);
 
                 var liftingCoefValue = liftingCoef.CoefficientF;
                 var collaspingCoefValue = collaspingCoef.CoefficientF;

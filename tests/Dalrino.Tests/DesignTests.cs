@@ -1,0 +1,72 @@
+using Dalrino.API.Services;
+using Dalrino.Contracts.Interfaces;
+using Dalrino.Contracts.SectionParameter;
+using Dalrino.Contracts.StructureDesign;
+using Dalrino.Contracts.UI;
+using Dalrino.Core;
+using Dalrino.Core.StructureDesign;
+using Dalrino.Core.StructureDesign.Eurocode3;
+using Xunit;
+
+namespace Dalrino.Tests;
+
+public class DesignTests
+{
+    static readonly List<SteelSection> Ipes = new[] { "IPE200", "IPE220", "IPE240", "IPE270", "IPE300", "IPE330", "IPE360", "IPE400" }
+        .Select(n => SteelSection.GetByTypeAndName("I,H", n)).ToList();
+
+    /// <summary>IPE300 member, 5 m, uniform My; with sag, one SLS combination with that mid-span deflection (local z).</summary>
+    static MemberFamily Family(double my, double sag = 0)
+    {
+        var fe = Eurocode3Tests.Fe(Eurocode3Tests.Ipe300, Eurocode3Tests.Steel(), _ => new(0, 0, 0, 0, my, 0));
+        SlsMemberContext? sls = null;
+        if (sag > 0)
+        {
+            fe.SlsCombinations.Add("SLS");
+            fe.Displacements["SLS"] = fe.AllEpsilons.ToDictionary(e => e.Epsilon,
+                e => new MemberDisplacement(0, 0, -4 * sag * e.Epsilon * (1 - e.Epsilon), 0, 0, 0, 0, 0, 0));
+            sls = new SlsMemberContext { Z = new SlsAxisContext([new IntervalDisplacements { Start = 0, End = 1, Length = 5, IsStartFixed = true, IsEndFixed = true }], 200, true) };
+        }
+        return new MemberFamily
+        {
+            Members = [fe.Member], FeMembers = [fe], Material = Eurocode3Tests.Steel(),
+            UlsContext = Eurocode3Tests.Ctx(LateralBucklingType.NotConcerned), SlsContext = sls, Candidates = Ipes
+        };
+    }
+
+    [Fact]
+    public void DesignAllFamilies_LightestPassing_HeaviestWhenNonePasses_NullForVoid()
+    {
+        var voidFe = Eurocode3Tests.Fe(Eurocode3Tests.Ipe300, Eurocode3Tests.Steel(), _ => default);
+        var families = new[] { MemberFamily.Void([voidFe.Member], []), Family(-100e3), Family(-50e3, sag: 0.0375), Family(-1000e3) };
+        var r = SteelDesignService.DesignAllFamilies(families, new SteelResistanceCoefficient(), 10, 10, 0.5);
+
+        Assert.Equal(4, r.Families.Count);
+        Assert.Null(r.Families[0].Section);
+        // Wpl,y ≥ 100 kN·m / 235 MPa = 425.5 cm³: IPE240 (366.6) fails, IPE270 (484.0) passes.
+        Assert.Equal("IPE270", r.Families[1].Section!.Name);
+        Assert.Equal(100e3 / (484.0e-6 * 235e6), r.Families[1].UlsRatio, 3);
+        // ULS alone passes with IPE200; SLS: L/200 ratio 1.5 on IPE300 needs Iy ≥ 1.5·8356 = 12534 cm⁴:
+        // IPE330 (11770) fails, IPE360 (16270) passes with 1.5·8356/16270 = 0.770.
+        Assert.Equal("IPE360", r.Families[2].Section!.Name);
+        Assert.Equal(1.5 * 8356 / 16270, r.Families[2].SlsRatio, 3);
+        Assert.True(r.Families[2].Passed);
+        // 1000 kN·m exceeds every candidate: the heaviest is kept, flagged as not passing.
+        Assert.Equal(("IPE400", false), (r.Families[3].Section!.Name, r.Families[3].Passed));
+        // The forces and sections of the analysis are untouched.
+        Assert.Equal("IPE300", families[1].FeMembers[0].AllEpsilons[3].Geometry.Name);
+    }
+
+    sealed class Repository : ISteelRepository
+    {
+        public Task<IReadOnlyList<SteelSection>> GetAllSectionsAsync() => Task.FromResult(SteelSection.LoadFromCsv());
+    }
+
+    [Fact]
+    public async Task J6_InitializeExcludedSections_FromRepositoryAndPredicate()
+    {
+        var settings = new ProjectSettingsUI { ExcludedSections = ["old"] };
+        await StructureEvaluationService.InitializeExcludedSectionsAsync(settings, new Repository(), s => s.ProfileType == "RHS");
+        Assert.Equal(SteelSection.LoadFromCsv().Where(s => s.ProfileType == "RHS").Select(s => s.Name), settings.ExcludedSections);
+    }
+}
