@@ -49,7 +49,8 @@ switch (mode)
     case "evaluate":
         var result = service.Calculate(input);
         Console.WriteLine($"Snow sk = {result.SnowChar.CharacteristicSnow:F0} Pa (+{result.SnowChar.AltitudeAddedSnow:F0} Pa altitude), sAd = {result.SnowChar.AccidentelSnow:F0} Pa");
-        Console.WriteLine($"Wind qp(z) = {result.WindChar.PeakPressure:F0} Pa");
+        var wind = result.WindChar;
+        Console.WriteLine($"Wind vb = {wind.BasicVelocity:F1} m/s, qp(z) right/left/side = {wind.WindCharRight.PeakPressure:F0}/{wind.WindCharLeft.PeakPressure:F0}/{wind.WindCharSideRight.PeakPressure:F0} Pa");
         Console.WriteLine($"Members: {result.GantryMembers.Count}");
         var (members, _) = service.ResolveAndVerify(result, altitude, mesh: input.ProjectSettings.Mesh);
         PrintMembers(members);

@@ -3,9 +3,11 @@ using Dalrino.Contracts.Interfaces;
 using Dalrino.Contracts.SectionParameter;
 using Dalrino.Contracts.StructureDesign;
 using Dalrino.Contracts.UI;
+using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Core;
 using Dalrino.Core.StructureDesign;
 using Dalrino.Core.StructureDesign.Eurocode3;
+using MemberFamily = Dalrino.Core.StructureDesign.MemberFamily;
 using Xunit;
 
 namespace Dalrino.Tests;
@@ -55,6 +57,36 @@ public class DesignTests
         Assert.Equal(("IPE400", false), (r.Families[3].Section!.Name, r.Families[3].Passed));
         // The forces and sections of the analysis are untouched.
         Assert.Equal("IPE300", families[1].FeMembers[0].AllEpsilons[3].Geometry.Name);
+    }
+
+    /// <summary>
+    /// Simple canopy with every I,H member under-sized (IPE80) or over-sized (HEB500, all HEA excluded):
+    /// the loop ends with passing sections, larger resp. lighter ones, after at least two rounds.
+    /// </summary>
+    [Theory]
+    [InlineData("IPE80", false)]
+    [InlineData("HEB500", true)]
+    public void J4_DesignAndVerify_EndsWithPassingSections(string start, bool excludeHea)
+    {
+        var ui = TestCases.Case(GantryType.SimpleCanopy);
+        var g = ui.GantryCollection.Gantries[0];
+        g.SetMembers(g.MembersSections.ToDictionary(kv => kv.Key, kv => kv.Value.Section.ProfileType != "I,H" ? kv.Value
+            : new MemberSectionInput(kv.Value.Material, new SectionItem { ProfileType = "I,H", Name = start })));
+        if (excludeHea) ui.ProjectSettings.ExcludedSections.AddRange(SteelSection.LoadFromCsv().Where(s => s.Name.StartsWith("HEA")).Select(s => s.Name));
+
+        var (_, members, _, rounds) = StructureEvaluationService.CreateDefault().DesignAndVerify(ui, 400);
+
+        Assert.InRange(rounds, 2, 5);
+        var designed = members.Where(m => m.MemberType != null && m.GantryIndex >= 0).ToList();
+        Assert.NotEmpty(designed);
+        Assert.All(designed, m => Assert.InRange(m.GetGoverningUlsVerification().Ratio, 0, 1));
+        Assert.All(designed, m => Assert.InRange(m.GetGoverningSlsVerification().Ratio, 0, 1));
+        double startArea = SteelSection.GetByTypeAndName("I,H", start).A;
+        foreach (var section in designed.Select(m => m.Member.PointsData[0].Geometry).Where(s => s.ProfileType == "I,H"))
+        {
+            Assert.True(excludeHea ? section.A < startArea : section.A > startArea, section.Name);
+            Assert.False(excludeHea && section.Name.StartsWith("HEA"), section.Name);
+        }
     }
 
     sealed class Repository : ISteelRepository

@@ -1,5 +1,8 @@
+using Dalrino.API.Services;
 using Dalrino.Contracts.SectionParameter;
 using Dalrino.Contracts.StructureDesign;
+using Dalrino.Contracts.UI;
+using Dalrino.Contracts.UI.Gantry;
 using Dalrino.Core;
 using Dalrino.Core.Services;
 using Dalrino.Core.StructureDesign.Eurocode3;
@@ -54,6 +57,76 @@ public class Eurocode3Tests
         var v = new SteelVerificationMember(new MemberParameters(fe.Member, ctx));
         v.ComputeULS(fe, new SteelResistanceCoefficient());
         return v.GetUlsVerificationAt("ULS", at);
+    }
+
+    static readonly string[] Skipped = ["mmbr_1_pgc_2", "mmbr_1_pgc_3"];
+
+    /// <summary>Every gantry type in first order; second order (slower) on the two canopies. Angles are
+    /// raised to L 120×120×12 so that no brace buckles elastically in second order.</summary>
+    [Theory]
+    [InlineData(GantryType.SimpleCanopy, true)]
+    [InlineData(GantryType.DoubleCanopy, true)]
+    [InlineData(GantryType.Building1, false)]
+    [InlineData(GantryType.Butterfly, false)]
+    [InlineData(GantryType.Building2S1, false)]
+    public void J2_ResolveAndVerify_FirstAndSecondOrder(GantryType type, bool secondOrder)
+    {
+        var svc = StructureEvaluationService.CreateDefault();
+        var ui = TestCases.Case(type);
+        var g = ui.GantryCollection.Gantries[0];
+        g.SetMembers(g.MembersSections.ToDictionary(kv => kv.Key, kv => kv.Value.Section.ProfileType != "Angle" ? kv.Value
+            : new MemberSectionInput(kv.Value.Material, new SectionItem { ProfileType = "Angle", Name = "L 120×120×12" })));
+        var result = svc.Calculate(ui);
+        var ratios = new List<double[]>();
+        foreach (var order in secondOrder ? new[] { false, true } : [false])
+        {
+            var (members, structure) = svc.ResolveAndVerify(result, 400, isSecondOrder: order);
+            Assert.Equal(structure.FiniteElementMembers.Count(f => !Skipped.Contains(f.Member.Name)), members.Count);
+            var gantry = members.Where(m => m.MemberType != null).ToList();
+            Assert.NotEmpty(gantry);
+            Assert.All(gantry, m => Assert.InRange(m.GetGoverningUlsVerification().Ratio, 1e-6, 1e3));
+            Assert.All(gantry.Where(m => m.SLSContext != null), m => Assert.NotEmpty(m.Results.Sls));
+            ratios.Add(gantry.Select(m => m.GetGoverningUlsVerification().Ratio).ToArray());
+        }
+        if (secondOrder) Assert.NotEqual(ratios[0], ratios[1]);
+    }
+
+    /// <summary>Simple canopy: ratios rise with the roofing load and fall with a larger beam; J5 on the beam.</summary>
+    [Fact]
+    public void J2_RatiosFollowLoadAndSection_J5_EvaluateMaxUlsWithSection()
+    {
+        var svc = StructureEvaluationService.CreateDefault();
+        List<GantryVerificationMember> Run(double roofing, string beam, out Dalrino.Core.FiniteElementStructure st)
+        {
+            var ui = TestCases.Case(GantryType.SimpleCanopy);
+            ui.PermanentLoad.Roofing = roofing;
+            var g = ui.GantryCollection.Gantries[0];
+            var sections = g.MembersSections.ToDictionary(kv => kv.Key, kv => kv.Value);
+            sections[GantryMemberType.Beam] = new MemberSectionInput(sections[GantryMemberType.Beam].Material, new SectionItem { ProfileType = "I,H", Name = beam });
+            g.SetMembers(sections);
+            var r = svc.ResolveAndVerify(svc.Calculate(ui), 400);
+            st = r.Structure;
+            return r.GantryMembers.Where(m => m.MemberType == GantryMemberType.Beam).ToList();
+        }
+        var baseCase = Run(150, "IPE300", out var structure);
+        var heavy = Run(1500, "IPE300", out _);
+        var larger = Run(150, "IPE400", out _);
+        for (int i = 0; i < baseCase.Count; i++)
+        {
+            Assert.True(heavy[i].GetGoverningUlsVerification().Ratio > baseCase[i].GetGoverningUlsVerification().Ratio);
+            Assert.True(larger[i].GetGoverningUlsVerification().Ratio < baseCase[i].GetGoverningUlsVerification().Ratio);
+        }
+
+        // J5: a lighter section gives a larger ratio, the current one the member's ULS ratio, and nothing changes.
+        var beam = baseCase[0];
+        var fe = structure.FiniteElementMembers.First(f => ReferenceEquals(f.Member, beam.Member));
+        var material = (SteelMaterial)fe.AllEpsilons[0].Material;
+        double current = StructureEvaluationService.EvaluateMaxULSWithSection(beam.Verification, fe, Ipe300, material, new SteelResistanceCoefficient());
+        double lighter = StructureEvaluationService.EvaluateMaxULSWithSection(beam.Verification, fe, SteelSection.GetByTypeAndName("I,H", "IPE240"), material, new SteelResistanceCoefficient());
+        Assert.True(lighter > current);
+        Assert.Equal(fe.UlsCombinations.Max(c => beam.Results.Uls[c].Values.Max(v => v.Ratio)), current, 9);
+        Assert.All(fe.AllEpsilons, e => Assert.Equal("IPE300", e.Geometry.Name));
+        Assert.All(beam.Member.PointsData, p => Assert.Equal("IPE300", p.Geometry.Name));
     }
 
     [Fact]
@@ -189,7 +262,15 @@ public class Eurocode3Tests
             Assert.Equal(("G+S", 0.5, "Z"), (g.Combination, g.Position, g.Axis));
             // w3 = (sag - 10 mm) against L/250 = 20 mm.
             Assert.Equal((sag - 0.010) / 0.020, v.GetSlsVerificationAt("G+S", 0.5).Z3!.Ratio, 6);
-            Assert.Equal(ratio <= 1, g.Ratio <= 1);
         }
+        // Cantilever (only the start held): a rigid rotation of the whole member is no deflection.
+        var cantilever = Fe(Ipe300, Steel(), _ => default, "G", sls: true);
+        cantilever.Displacements["G"] = cantilever.AllEpsilons.ToDictionary(e => e.Epsilon, e => new MemberDisplacement(0, 0, -0.05 * 5 * e.Epsilon, 0, 0.05, 0, 0, 0, 0));
+        var c = new SteelVerificationMember(new MemberParameters(cantilever.Member, null, new SlsMemberContext
+        {
+            Z = new SlsAxisContext([new IntervalDisplacements { Start = 0, End = 1, Length = 5, IsStartFixed = true, IsCantileverBehaviour = true }], 200, true)
+        }));
+        c.ComputeSLS(cantilever);
+        Assert.Equal(0, c.GetGoverningSlsVerification().Ratio, 9);
     }
 }

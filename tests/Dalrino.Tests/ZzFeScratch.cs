@@ -51,9 +51,9 @@ public class ZzFeScratch(ITestOutputHelper o)
         var st = new FiniteElementStructure(members.Select(m => new FiniteElementMember(m)).ToList(), BuildingUse.NormalBatiment, 200);
         st.Prepare(0.5);
         o.WriteLine($"members {members.Count} nodes {st.NodeCount} prepare {sw.ElapsedMilliseconds} ms"); sw.Restart();
-        st.Compute(false);
+        var prof = new Dalrino.API.Services.CalcProfiler(); st.Compute(false, prof); foreach (var e in prof.Entries) o.WriteLine($"{e.Name} {e.ElapsedMs}");
         o.WriteLine($"combos {st.Combinations.Count} first order {sw.ElapsedMilliseconds} ms"); sw.Restart();
-        st.Compute(true);
+        prof = new Dalrino.API.Services.CalcProfiler(); st.Compute(true, prof); foreach (var e in prof.Entries) o.WriteLine($"{e.Name} {e.ElapsedMs}");
         o.WriteLine($"second order {sw.ElapsedMilliseconds} ms mem {GC.GetTotalMemory(false) / 1e6} MB");
     }
 }

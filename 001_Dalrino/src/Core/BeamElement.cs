@@ -18,8 +18,8 @@ internal sealed class BeamElement
     /// <summary>Uncondensed local fixed-end load vectors (loads → nodes) per load case; entry 12 holds the
     /// thermal axial force E·A·α·ΔT (included in entries 0 and 6), so that the mean axial force can be found.</summary>
     public Dictionary<(ForceKind, int), double[]> Loads = [];
-    /// <summary>First-order condensed local stiffness.</summary>
-    public double[,] K0 = null!;
+    /// <summary>First-order condensed local stiffness, and the local geometric stiffness per unit tension.</summary>
+    public double[,] K0 = null!, Kg1 = null!;
     /// <summary>Global 12×12 of K0 and of the geometric stiffness per unit tension (elements without releases).</summary>
     public double[,] K0g = null!, Kg1g = null!;
 
@@ -29,7 +29,8 @@ internal sealed class BeamElement
         var k = LocalStiffness(0);
         K0 = k;
         K0g = ToGlobal(k);
-        if (!HasRelease) Kg1g = ToGlobal(GeometricPerUnitN());
+        Kg1 = GeometricPerUnitN();
+        if (!HasRelease) Kg1g = ToGlobal(Kg1);
     }
 
     /// <summary>Local stiffness with the geometric part for the axial force n (tension +), condensed.</summary>
@@ -196,6 +197,24 @@ internal sealed class BeamElement
         Array.Copy(u, 6 * N1, r, 0, 6);
         Array.Copy(u, 6 * N2, r, 6, 6);
         return r;
+    }
+
+    /// <summary>Local end forces under the axial force n (second order): (K0 + n·Kg)·u − f, condensed when released.</summary>
+    public double[] EndForces(double[] uLocal, double n, double[] load)
+    {
+        if (HasRelease)
+        {
+            var f = (double[])load.Clone();
+            return EndForces(LocalStiffness(n, f), uLocal, f);
+        }
+        var p = new double[12];
+        for (int i = 0; i < 12; i++)
+        {
+            double s = -load[i];
+            for (int j = 0; j < 12; j++) s += (K0[i, j] + n * Kg1[i, j]) * uLocal[j];
+            p[i] = s;
+        }
+        return p;
     }
 
     /// <summary>Local end forces (exerted by the nodes on the element) p = K·u − f.</summary>

@@ -214,11 +214,12 @@ public class FiniteElementStructure
         {
             var lcLoads = LoadCases.ToDictionary(lc => lc, lc => _elements.Select(e => Condensed(e, lc)).ToArray());
             NumberEquations(lcLoads.Values);
-            _factor = Factorize(_elements.Select(e => e.K0g).ToList(), "first order");
+            BuildPattern();
+            _factor = Factorize(Assemble(k => _elements[k].K0g), "first order");
             foreach (var lc in LoadCases)
             {
                 var loads = lcLoads[lc];
-                var u = Solve(_factor, loads, _elements.Select(e => e.K0g).ToList());
+                var u = Solve(_factor, loads);
                 lcU[lc] = u;
                 lcP[lc] = _elements.Select((e, i) => BeamElement.EndForces(e.K0, e.ToLocal(e.Gather(u)), loads[i])).ToArray();
                 LoadCaseReactions[lc] = NodalReactions(lcP[lc]);
@@ -287,7 +288,7 @@ public class FiniteElementStructure
             if (e.HasRelease) e.LocalStiffness(0, f);
             loads[i] = f;
         }
-        var u = Solve(_factor!, loads, _elements.Select(e => e.K0g).ToList());
+        var u = Solve(_factor!, loads);
         return NodalReactions(_elements.Select((e, i) => BeamElement.EndForces(e.K0, e.ToLocal(e.Gather(u)), loads[i])).ToArray());
     }
 
@@ -335,30 +336,60 @@ public class FiniteElementStructure
 
     private static int Dof(BeamElement e, int i) => i < 6 ? 6 * e.N1 + i : 6 * e.N2 + i - 6;
 
-    private SparseLDL Factorize(List<double[,]> globals, string what)
+    private int[] _colPtr = [], _rowIdx = [], _map = [], _perm = [];
+
+    /// <summary>Sparsity pattern of the free equations (every element entry), the slot of each element entry
+    /// in it, and one fill-reducing ordering shared by every factorization.</summary>
+    private void BuildPattern()
     {
-        if (_neq == 0) throw new InvalidOperationException("The structure has no free degree of freedom to solve.");
+        if (_neq == 0) throw new InvalidOperationException("The structure cannot be solved: it is a mechanism or is not supported (no free degree of freedom).");
         var coord = new CoordinateStorage<double>(_neq, _neq, _elements.Count * 144);
-        for (int k = 0; k < _elements.Count; k++)
-        {
-            var e = _elements[k]; var g = globals[k];
+        foreach (var e in _elements)
             for (int i = 0; i < 12; i++)
             {
                 int ri = _eq[Dof(e, i)];
                 if (ri < 0) continue;
+                for (int j = 0; j < 12; j++) { int cj = _eq[Dof(e, j)]; if (cj >= 0) coord.At(ri, cj, 1); }
+            }
+        var a = CSparse.Double.SparseMatrix.OfIndexed(coord);
+        _colPtr = (int[])a.ColumnPointers.Clone();
+        _rowIdx = (int[])a.RowIndices.Clone();
+        _map = new int[_elements.Count * 144];
+        for (int k = 0; k < _elements.Count; k++)
+            for (int i = 0; i < 12; i++)
                 for (int j = 0; j < 12; j++)
                 {
-                    int cj = _eq[Dof(e, j)];
-                    if (cj >= 0 && g[i, j] != 0) coord.At(ri, cj, g[i, j]);
+                    int ri = _eq[Dof(_elements[k], i)], cj = _eq[Dof(_elements[k], j)], slot = -1;
+                    if (ri >= 0 && cj >= 0)
+                        for (int q = _colPtr[cj]; q < _colPtr[cj + 1]; q++) if (_rowIdx[q] == ri) { slot = q; break; }
+                    _map[144 * k + 12 * i + j] = slot;
                 }
-            }
+        _perm = CSparse.Ordering.AMD.Generate<double>(a, CSparse.ColumnOrdering.MinimumDegreeAtPlusA);
+    }
+
+    /// <summary>Values of the global matrix in the pattern, from each element's global 12×12.</summary>
+    private double[] Assemble(Func<int, double[,]> global)
+    {
+        var v = new double[_rowIdx.Length];
+        for (int k = 0; k < _elements.Count; k++)
+        {
+            var g = global(k);
+            for (int i = 0; i < 12; i++)
+                for (int j = 0; j < 12; j++) { int slot = _map[144 * k + 12 * i + j]; if (slot >= 0) v[slot] += g[i, j]; }
         }
-        var a = CSparse.Double.SparseMatrix.OfIndexed(coord);
+        return v;
+    }
+
+    private SparseLDL Factorize(double[] values, string what)
+    {
+        var a = new CSparse.Double.SparseMatrix(_neq, _neq, values, _rowIdx, _colPtr);
         SparseLDL ldl;
-        try { ldl = SparseLDL.Create(a, CSparse.ColumnOrdering.MinimumDegreeAtPlusA); }
+        try { ldl = SparseLDL.Create(a, _perm); }
         catch (Exception ex)
         {
-            throw new InvalidOperationException($"The structure cannot be solved ({what}): it is a mechanism or is not supported ({ex.Message}).", ex);
+            throw new InvalidOperationException(what == "first order"
+                ? $"The structure cannot be solved: it is a mechanism or is not supported ({ex.Message})."
+                : $"The structure is unstable under the combination {what} (second order: {ex.Message}).", ex);
         }
         CheckPivots(ldl, what);
         return ldl;
@@ -372,9 +403,10 @@ public class FiniteElementStructure
     {
         if (LdlD?.GetValue(ldl) is not double[] d) return;
         var q = LdlS?.GetValue(ldl) is { } s ? s.GetType().GetField("q")?.GetValue(s) as int[] : null;
+        double max = _diag.Max();
         for (int k = 0; k < d.Length && k < _neq; k++)
         {
-            double ref0 = q != null && q.Length == _neq ? _diag[q[k]] : _diag.Max();
+            double ref0 = q != null && q.Length >= _neq ? _diag[q[k]] : max;
             if (!(d[k] > 1e-11 * ref0))
                 throw new InvalidOperationException(what == "first order"
                     ? "The structure cannot be solved: it is a mechanism or is not supported (a stiffness pivot is zero or negative)."
@@ -383,7 +415,7 @@ public class FiniteElementStructure
     }
 
     /// <summary>Solves K·u = F for the element load vectors (condensed local), returns the full DOF vector.</summary>
-    private double[] Solve(SparseLDL ldl, double[][] localLoads, List<double[,]> globals)
+    private double[] Solve(SparseLDL ldl, double[][] localLoads)
     {
         var b = new double[_neq];
         for (int k = 0; k < _elements.Count; k++)
@@ -399,7 +431,7 @@ public class FiniteElementStructure
         var r2 = (double[])b.Clone();
         for (int k = 0; k < _elements.Count; k++)
         {
-            var e = _elements[k]; var g = globals[k]; var ue = e.Gather(u);
+            var e = _elements[k]; var g = e.K0g; var ue = e.Gather(u);
             for (int i = 0; i < 12; i++)
             {
                 int r = _eq[Dof(e, i)];
@@ -442,51 +474,49 @@ public class FiniteElementStructure
 
     /// <summary>
     /// Second order: the tangent K0 + Kg(N) from the first-order axial forces is factorized once, then
-    /// the residual F − K(N)·u is corrected until the displacements settle (N updated each pass).
+    /// the residual F − K(N)·u is corrected until the displacements settle, N being updated each pass.
     /// </summary>
     private (double[] U, double[][] P) SecondOrder(string name, Dictionary<(ForceKind, int), double> factors, (double[] U, double[][] P) first)
     {
         int ne = _elements.Count;
-        var baseLoads = new double[ne][];
+        var loads = new double[ne][];
         for (int k = 0; k < ne; k++)
         {
             var f = new double[13];
             foreach (var (lc, g) in factors)
                 if (_elements[k].Loads.TryGetValue(lc, out var v)) for (int i = 0; i < 13; i++) f[i] += g * v[i];
-            baseLoads[k] = f;
+            loads[k] = f;
         }
-        var n = first.P.Select((p0, k) => BeamElement.AxialForce(p0, baseLoads[k])).ToArray();
-        (double[,] KL, double[] F)[] Tangent(double[] axial) => _elements.Select((e, k) =>
+        var n = first.P.Select((p0, k) => BeamElement.AxialForce(p0, loads[k])).ToArray();
+        var ldl = Factorize(Assemble(k =>
         {
-            var f = (double[])baseLoads[k].Clone();
-            return (e.LocalStiffness(axial[k], f), f);
-        }).ToArray();
-        var t0 = Tangent(n);
-        var ldl = Factorize(_elements.Select((e, k) => e.ToGlobal(t0[k].KL)).ToList(), name);
+            var e = _elements[k];
+            if (e.HasRelease) return e.ToGlobal(e.LocalStiffness(n[k]));
+            var g = new double[12, 12];
+            for (int i = 0; i < 12; i++) for (int j = 0; j < 12; j++) g[i, j] = e.K0g[i, j] + n[k] * e.Kg1g[i, j];
+            return g;
+        }), name);
         var u = new double[6 * _nodes.Count];
-        double[][] p = first.P;
-        var cur = t0;
+        double[][] EndForces() => _elements.Select((e, k) => e.EndForces(e.ToLocal(e.Gather(u)), n[k], loads[k])).ToArray();
         for (int it = 0; it < 100; it++)
         {
-            // residual r = F(N) − K(N)·u, solved with the fixed tangent
+            var p = EndForces();
             var b = new double[_neq];
             for (int k = 0; k < ne; k++)
             {
-                var e = _elements[k]; var ue = e.ToLocal(e.Gather(u));
-                var res = BeamElement.EndForces(cur[k].KL, ue, cur[k].F);
-                var rg = e.ToGlobalVector(res);
+                var e = _elements[k]; var rg = e.ToGlobalVector(p[k]);
                 for (int i = 0; i < 12; i++) { int r = _eq[Dof(e, i)]; if (r >= 0) b[r] -= rg[i]; }
             }
             var du = new double[_neq];
             ldl.Solve(b, du);
             double umax = 0, dmax = 0;
-            for (int d = 0; d < u.Length; d++) if (_eq[d] >= 0) { u[d] += du[_eq[d]]; umax = Math.Max(umax, Math.Abs(u[d])); dmax = Math.Max(dmax, Math.Abs(du[_eq[d]])); }
+            for (int d = 0; d < u.Length; d++)
+                if (_eq[d] >= 0) { u[d] += du[_eq[d]]; umax = Math.Max(umax, Math.Abs(u[d])); dmax = Math.Max(dmax, Math.Abs(du[_eq[d]])); }
             if (!double.IsFinite(umax) || umax > 1e6)
                 throw new InvalidOperationException($"The structure is unstable under the combination {name} (second order diverges).");
-            p = _elements.Select((e, k) => BeamElement.EndForces(cur[k].KL, e.ToLocal(e.Gather(u)), cur[k].F)).ToArray();
-            if (dmax <= 1e-8 * umax + 1e-15) return (u, p);
-            n = p.Select((pk, k) => BeamElement.AxialForce(pk, cur[k].F)).ToArray();
-            cur = Tangent(n);
+            p = EndForces();
+            if (dmax <= 1e-7 * umax + 1e-15) return (u, p);
+            n = p.Select((pk, k) => BeamElement.AxialForce(pk, loads[k])).ToArray();
         }
         throw new InvalidOperationException($"The second-order analysis of the combination {name} does not converge (instability).");
     }
@@ -501,11 +531,14 @@ public class FiniteElementStructure
         foreach (var e in fm.Elements) { starting[e.K1] = e; ending[e.K1 + 1] = e; }
         for (int k = 0; k < count; k++)
         {
-            double[]? left = ending[k] is { } el ? p[index[el]][6..12] : null;
-            double[]? right = starting[k] is { } er ? p[index[er]][0..6].Select(v => -v).ToArray() : null;
-            double[] s = left ?? right ?? new double[6];
-            if (left != null && right != null)
-                for (int i = 0; i < 6; i++) s[i] = Math.Abs(right[i]) > Math.Abs(left[i]) ? right[i] : left[i];
+            double[]? pl = ending[k] is { } el ? p[index[el]] : null, pr = starting[k] is { } er ? p[index[er]] : null;
+            var s = new double[6];
+            for (int i = 0; i < 6; i++)
+            {
+                // the end face of the element before (+p) or the start face of the element after (−p), the larger
+                double l = pl != null ? pl[6 + i] : 0, r = pr != null ? -pr[i] : 0;
+                s[i] = pl == null ? r : pr == null ? l : Math.Abs(r) > Math.Abs(l) ? r : l;
+            }
             double eps = fm.AllEpsilons[k].Epsilon;
             forces[eps] = new InternalForces(s[0], s[1], s[2], s[3], s[4], s[5]);
             var frame = starting[k] ?? ending[k];

@@ -34,9 +34,6 @@ public abstract class LoadingPlate
     public FiniteElementMember FeMember { get; protected set; }
     public List<List<(double, Force)>> AllForces { get; } = [];
 
-    /// <summary>Plate width along the slope, corner 0 to corner 3.</summary>
-    public double Width => Corners[0].DistanceTo(Corners[3]);
-
     public abstract void AddSnowLoad(SnowCharacteristics snowChar, SnowCoefficient snowCoef);
     public abstract void AddWindLoad(WindCharacteristics windChar, IWindCoefficient windCoef, double frictionCoef, WindInputQuarters windQuarters);
 
@@ -52,9 +49,9 @@ public abstract class LoadingPlate
         AllForces.Add([(0, force), (1, force)]);
     }
 
-    /// <summary>The strip across the slope, supported at the purlins (not meshed yet).</summary>
+    /// <summary>The strip across the slope (corner 0 to 3), supported at the purlins (not meshed yet).</summary>
     public FiniteElementMember CreateFiniteElementMember()
-        => new(new LoadingPlateWidthMemberBuilder().Create(this, Width, RotationAngles.Phi));
+        => new(new LoadingPlateWidthMemberBuilder().Create(this, Corners[0].DistanceTo(Corners[3]), RotationAngles.Phi));
 
     /// <summary>
     /// For each purlin (PurlinsPositions order) and each load case, the line load on the purlin
@@ -89,7 +86,7 @@ public abstract class LoadingPlate
     /// Purlins evenly spaced on the gantry beam, which stops the left cantilever integration
     /// short of corner 0 and the right one short of corner 3: i-th at (CL + i·(S - CL - CR)/(n - 1)) / S.
     /// </summary>
-    public static double[] GetPurlinPositions(PlateInput plate)
+    private static double[] GetPurlinPositions(PlateInput plate)
     {
         double s = plate.Slope, cl = plate.CantileverIntegrationSystemLeft, cr = plate.CantileverIntegrationSystemRight;
         int n = plate.NumberPurlin;
@@ -98,7 +95,7 @@ public abstract class LoadingPlate
     }
 
     /// <summary>Gantry line i at GetXPosition(i) / GetTotalLength(), one per span end.</summary>
-    public static double[] GetGantryPositions(RoofingInput main)
+    private static double[] GetGantryPositions(RoofingInput main)
     {
         double total = main.GetTotalLength();
         return Enumerable.Range(0, main.Spans.Count + 1).Select(i => main.GetXPosition(i) / total).ToArray();

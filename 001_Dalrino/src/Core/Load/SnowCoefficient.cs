@@ -15,8 +15,8 @@ public class SnowCoefficient
     public double Angle { get; }
     public double Mu1 { get; }
 
-    public static double GetMu1(double a) => a <= 30 ? 0.8 : a < 60 ? 0.8 * (60 - a) / 30 : 0;
+    protected static double GetMu1(double a) => a <= 30 ? 0.8 : a < 60 ? 0.8 * (60 - a) / 30 : 0;
 
     /// <summary>μ2 of Table 5.2 (multi-span / valley roofs): 0.8 + 0.8α/30 up to 30°, then 1.6.</summary>
-    public static double GetMu2(double a) => a <= 30 ? 0.8 + 0.8 * a / 30 : 1.6;
+    protected static double GetMu2(double a) => a <= 30 ? 0.8 + 0.8 * a / 30 : 1.6;
 }

@@ -16,7 +16,6 @@ public sealed class WindCoefficient : IWindCoefficient
 
     public WindCoefficient(WindInputQuarters quarters, double angle)
     {
-        Angle = angle;
         double a = Math.Abs(angle);
         var max = WindCoefficientEurocode.Interpolate(Pitches, Max, a);
         CoefficientCollaspingRight = Create(max);
@@ -29,7 +28,6 @@ public sealed class WindCoefficient : IWindCoefficient
         CoefficientFrictionLifting = new() { CoefficientF = lift };
     }
 
-    public double Angle { get; }
     public WindCoefficientEurocode CoefficientLiftingRight { get; }
     public WindCoefficientEurocode CoefficientCollaspingRight { get; }
     public WindCoefficientEurocode CoefficientLiftingLeft { get; }

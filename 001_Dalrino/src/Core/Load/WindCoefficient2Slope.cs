@@ -9,16 +9,15 @@ namespace Dalrino.Core.Load;
 public sealed class WindCoefficient2Slope : IWindCoefficient
 {
     static readonly double[] Pitches = [-20, -15, -10, -5, 5, 10, 15, 20, 25, 30];
-    static readonly double[][] Max = [[0.7, 0.8, 1.6, 0.6], [0.5, 0.6, 1.5, 0.7], [0.4, 0.6, 1.4, 0.8], [0.3, 0.5, 1.5, 0.8], [0.3, 0.6, 1.8, 1.3],
-        [0.4, 0.7, 1.8, 1.4], [0.4, 0.9, 1.9, 1.4], [0.6, 1.1, 1.9, 1.5], [0.7, 1.2, 1.9, 1.6], [0.9, 1.3, 1.9, 1.6]];
-    static readonly double[][] MinPhi0 = [[-0.7, -0.9, -1.3, -1.6], [-0.6, -0.8, -1.3, -1.6], [-0.6, -0.8, -1.3, -1.5], [-0.5, -0.7, -1.3, -1.6], [-0.6, -0.6, -1.4, -1.4],
-        [-0.7, -0.7, -1.5, -1.4], [-0.8, -0.9, -1.7, -1.4], [-0.9, -1.2, -1.8, -1.4], [-1.0, -1.4, -1.9, -1.4], [-1.0, -1.4, -1.9, -1.4]];
-    static readonly double[][] MinPhi1 = [[-0.9, -1.2, -1.8, -1.8], [-0.8, -1.1, -1.8, -1.8], [-0.8, -1.1, -1.8, -1.8], [-0.7, -1.0, -1.8, -1.7], [-0.9, -1.3, -1.8, -1.8],
-        [-1.1, -1.6, -2.1, -1.8], [-1.4, -1.8, -2.4, -2.0], [-1.5, -1.9, -2.6, -2.1], [-1.5, -1.9, -2.6, -2.2], [-1.5, -1.9, -2.6, -2.2]];
+    static readonly double[][] Max = [[0.8, 1.6, 0.6, 1.7], [0.6, 1.5, 0.7, 1.4], [0.6, 1.4, 0.8, 1.1], [0.5, 1.5, 0.8, 0.8], [0.6, 1.8, 1.3, 0.4],
+        [0.7, 1.8, 1.4, 0.4], [0.9, 1.9, 1.4, 0.4], [1.1, 1.9, 1.5, 0.4], [1.2, 1.9, 1.6, 0.5], [1.3, 1.9, 1.6, 0.7]];
+    static readonly double[][] MinPhi0 = [[-0.9, -1.3, -1.6, -0.6], [-0.8, -1.3, -1.6, -0.6], [-0.8, -1.3, -1.5, -0.6], [-0.7, -1.3, -1.6, -0.6], [-0.6, -1.4, -1.4, -1.1],
+        [-0.7, -1.5, -1.4, -1.4], [-0.9, -1.7, -1.4, -1.8], [-1.2, -1.8, -1.4, -2.0], [-1.4, -1.9, -1.4, -2.0], [-1.4, -1.9, -1.4, -2.0]];
+    static readonly double[][] MinPhi1 = [[-1.5, -2.4, -2.4, -0.6], [-1.6, -2.7, -2.6, -0.6], [-1.6, -2.7, -2.6, -0.6], [-1.5, -2.4, -2.4, -0.6], [-1.3, -2.0, -1.8, -1.5],
+        [-1.4, -2.0, -1.8, -1.8], [-1.5, -2.2, -1.9, -2.1], [-1.7, -2.3, -1.9, -2.1], [-1.7, -2.4, -2.1, -2.1], [-1.8, -2.5, -2.2, -2.1]];
 
     public WindCoefficient2Slope(WindInputQuarters quarters, double angle)
     {
-        Angle = angle;
         var max = WindCoefficientEurocode.Interpolate(Pitches, Max, angle);
         CoefficientCollapsingRight = Create(max);
         CoefficientCollapsingLeft = Create(max);
@@ -29,7 +28,6 @@ public sealed class WindCoefficient2Slope : IWindCoefficient
         CoefficientFrictionLifting = flat.CoefficientFrictionLifting;
     }
 
-    public double Angle { get; }
     public WindCoefficientEurocode CoefficientLiftingRight { get; }
     public WindCoefficientEurocode CoefficientCollapsingRight { get; }
     public WindCoefficientEurocode CoefficientLiftingLeft { get; }

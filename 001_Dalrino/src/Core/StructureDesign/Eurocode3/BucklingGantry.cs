@@ -12,15 +12,12 @@ public sealed class BucklingGantry
     {
         var m = builder.Member;
         double kc = Stiffness(m);
-        Eta1 = Distribution(kc, builder.Start, m.Config);
-        Eta2 = Distribution(kc, builder.End, m.Config);
-        double s = Eta1 + Eta2, p = Eta1 * Eta2;
+        double eta1 = Distribution(kc, builder.Start, m.Config), eta2 = Distribution(kc, builder.End, m.Config);
+        double s = eta1 + eta2, p = eta1 * eta2;
         // A pinned end facing a member of no stiffness is a mechanism: β is capped near 5.3.
         Beta = Math.Sqrt((1 - 0.2 * s - 0.12 * p) / Math.Max(1 - 0.8 * s + 0.6 * p, 0.01));
     }
 
-    public double Eta1 { get; }
-    public double Eta2 { get; }
     public double Beta { get; }
 
     private static double Stiffness((Contracts.SectionParameter.IGeometry Geometry, Contracts.SectionParameter.IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis) m)

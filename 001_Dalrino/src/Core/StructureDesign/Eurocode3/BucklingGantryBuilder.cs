@@ -8,9 +8,9 @@ namespace Dalrino.Core.StructureDesign.Eurocode3;
 /// </summary>
 public sealed class BucklingGantryBuilder
 {
-    public (IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis) Member { get; private init; }
-    public List<(IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis)> Start { get; } = [];
-    public List<(IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis)> End { get; } = [];
+    internal (IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis) Member { get; private init; }
+    internal List<(IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis)> Start { get; } = [];
+    internal List<(IGeometry Geometry, IMaterial Material, double Length, BucklingMemberConfig Config, Axis Axis)> End { get; } = [];
 
     public static BucklingGantryBuilder Create(
         (IGeometry, IMaterial, double, BucklingMemberConfig, Axis) member,
