@@ -50,7 +50,7 @@ switch (mode)
         var result = service.Calculate(input);
         Console.WriteLine($"Snow sk = {result.SnowChar.CharacteristicSnow:F0} Pa (+{result.SnowChar.AltitudeAddedSnow:F0} Pa altitude), sAd = {result.SnowChar.AccidentelSnow:F0} Pa");
         var wind = result.WindChar;
-        Console.WriteLine($"Wind vb = {wind.BasicVelocity:F1} m/s, qp(z) right/left/side = {wind.WindCharRight.PeakPressure:F0}/{wind.WindCharLeft.PeakPressure:F0}/{wind.WindCharSideRight.PeakPressure:F0} Pa");
+        Console.WriteLine($"Wind qp(z) right/left/side = {wind.WindCharRight.PeakPressure:F0}/{wind.WindCharLeft.PeakPressure:F0}/{wind.WindCharSideRight.PeakPressure:F0} Pa");
         Console.WriteLine($"Members: {result.GantryMembers.Count}");
         var (members, _) = service.ResolveAndVerify(result, altitude, mesh: input.ProjectSettings.Mesh);
         PrintMembers(members);
@@ -67,7 +67,7 @@ static void PrintMembers(IEnumerable<GantryVerificationMember> members)
     {
         var uls = m.GetGoverningUlsVerification();
         var sls = m.GetGoverningSlsVerification();
-        Console.WriteLine($"{m.Name,-24} {m.Member.PointsData[0].Geometry.Name,-14} ULS {uls.Ratio,6:F3}  SLS {sls.Ratio,6:F3}");
+        Console.WriteLine($"{m.Name,-24} {m.Member.PointsData[0].Geometry.Name,-14} ULS {uls.Ratio,6:F3} ({uls.Criterion})  SLS {sls.Ratio,6:F3}");
     }
 }
 

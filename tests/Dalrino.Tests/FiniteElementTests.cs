@@ -195,4 +195,50 @@ public class FiniteElementTests
         Near(10 * q * l / 8, r[1].Fz);
         Near(3 * q * l / 8, r[2].Fz);
     }
+    [Fact]
+    public void Combinations_follow_EN1990_with_psi_from_altitude_and_favourable_G()
+    {
+        const double L = 5;
+        FiniteElementStructure Run(double altitude)
+        {
+            var beam = Bar(new(0, 0, 0), new(L, 0, 0), new SupportChar(0, Pinned()), new SupportChar(1, Pinned(holdTorsion: false, holdX: false)));
+            Director.AddForce(beam, new OwnWeight());
+            Director.AddForce(beam, Uniform(ForceKind.Snow, F(0, 0, -1000)));
+            Director.AddForce(beam, Uniform(ForceKind.SnowAccidental, F(0, 0, -3000)));
+            Director.AddForce(beam, new LocalLinearForce(ForceKind.Wind, 1, [(0, F(0, 0, 2000)), (1, F(0, 0, 2000))])); // uplift
+            var s = new FiniteElementStructure([new(beam)], BuildingUse.NormalBatiment, altitude);
+            s.Prepare(0.5); s.Compute();
+            return s;
+        }
+        var low = Run(200);
+        // γG = 1.0 whenever the variable actions lift (1.5·2000 − 1.5·1000·ψ… > 0); ψ0 snow 0.5, wind 0.6
+        Assert.Equal(new[] { "ULS 1.35G", "ULS 1.35G+1.5S1", "ULS G+1.5S1+0.9W1", "ULS G+1.5W1", "ULS G+1.5W1+0.75S1" }, low.UlsCombinations);
+        Assert.Equal(new[] { "ACC G+Ad1" }, low.AccidentalCombinations);
+        Assert.Equal(new[] { "SLS G", "SLS G+S1", "SLS G+S1+0.6W1", "SLS G+W1", "SLS G+W1+0.5S1" }, low.SlsCombinations);
+        Assert.Contains("ULS G+1.5W1+1.05S1", Run(1200).UlsCombinations);                           // ψ0 = 0.7 above 1000 m
+        double w = S235.Rho * Ipe.A * 9.81;
+        var m = low.FiniteElementMembers[0].InternalForces;
+        Near(-(1.35 * w + 1.5 * 1000) * L * L / 8, m["ULS 1.35G+1.5S1"][0.5].My);
+        Near(-(w - 1.5 * 2000 + 0.75 * 1000) * L * L / 8, m["ULS G+1.5W1+0.75S1"][0.5].My);
+        Near(-(w + 3000) * L * L / 8, m["ACC G+Ad1"][0.5].My);
+    }
+
+    [Fact]
+    public void Haunch_deepens_and_multiplier_doubles_the_section()
+    {
+        const double L = 4, q = 5e3;
+        // haunch over the first quarter, H doubled at the end 0
+        var m = Bar(new(0, 0, 0), new(L, 0, 0), new HaunchChar(0.25, 0, 1.0, true));
+        var fe = new FiniteElementMember(m);
+        fe.Mesh(0.5);
+        var h = fe.AllEpsilons.ToDictionary(e => e.Epsilon, e => ((SteelSection)e.Geometry).H);
+        Near(0.6, h[0]); Near(0.45, h[0.125]); Near(0.3, h[0.25]); Near(0.3, h[1]);
+
+        // lapped over the whole span: twice the stiffness, half the deflection of 5qL⁴/384EI
+        var beam = Bar(new(0, 0, 0), new(L, 0, 0), new SupportChar(0, Pinned()), new SupportChar(1, Pinned(holdTorsion: false, holdX: false)),
+            new MultiplierChar(2, 0, 1));
+        Director.AddForce(beam, Uniform(ForceKind.Snow, F(0, 0, -q)));
+        var d = Solve(0.5, false, beam).FiniteElementMembers[0].Displacements["SLS S1"][0.5];
+        Near(-5 * q * Math.Pow(L, 4) / (384 * E * 2 * Ipe.I_y), d.GlobalUz);
+    }
 }

@@ -12,15 +12,24 @@ namespace Dalrino.Tests;
 /// </summary>
 public static class TestCases
 {
-    public static IGantryInput Gantry(GantryType type) => type switch
+    /// <summary>Gantry of each type, its braces in CHS 114.3x5 S355 (stable in second order).</summary>
+    public static IGantryInput Gantry(GantryType type)
     {
-        GantryType.SimpleCanopy => new SimpleCanopyGantryInput { FootingDepth = 1, BraceShift = 1.5, IsLeftBrace = true, HeightBraceColumn = 2.5 },
-        GantryType.DoubleCanopy => new DoubleCanpyGantryInput { FootingDepth = 1, ShiftLeftBrace = 1, ShiftRightBrace = 1, HeightBraceColumn = 2.5 },
-        GantryType.Building1 => new Building1GantryInput { DepthColumnLeft = 0.5, DepthColumnRight = 0.5, ColumnHeadShiftLeft = 0.3, ColumnHeadShiftRight = 0.3 },
-        GantryType.Butterfly => new ButterflyCanopyGantryInput { FootingDepth = 1, BraceShiftLeft = 1.5, BraceShiftRight = 1.5, HeightBraceColumn = 2.5 },
-        GantryType.Building2S1 => new Building2S1GantryInput { FootingDepthLeft = 0.5, FootingDepthRight = 0.5, BraceShiftLeft = 1, BraceShiftRight = 1, HeightBraceColumnLeft = 2.5, HeightBraceColumnRight = 2.5 },
-        _ => throw new ArgumentOutOfRangeException(nameof(type))
-    };
+        IGantryInput gantry = type switch
+        {
+            GantryType.SimpleCanopy => new SimpleCanopyGantryInput { FootingDepth = 1, BraceShift = 1.5, IsLeftBrace = true, HeightBraceColumn = 2.5 },
+            GantryType.DoubleCanopy => new DoubleCanpyGantryInput { FootingDepth = 1, ShiftLeftBrace = 1, ShiftRightBrace = 1, HeightBraceColumn = 2.5 },
+            GantryType.Building1 => new Building1GantryInput { DepthColumnLeft = 0.5, DepthColumnRight = 0.5, ColumnHeadShiftLeft = 0.3, ColumnHeadShiftRight = 0.3 },
+            GantryType.Butterfly => new ButterflyCanopyGantryInput { FootingDepth = 1, BraceShiftLeft = 1.5, BraceShiftRight = 1.5, HeightBraceColumn = 3 },
+            GantryType.Building2S1 => new Building2S1GantryInput { FootingDepthLeft = 0.5, FootingDepthRight = 0.5, BraceShiftLeft = 1, BraceShiftRight = 1, HeightBraceColumnLeft = 1.8, HeightBraceColumnRight = 1.8 },
+            _ => throw new ArgumentOutOfRangeException(nameof(type))
+        };
+        var sections = gantry.MembersSections.ToDictionary(k => k.Key, k => k.Value);
+        foreach (var key in sections.Keys.Where(k => k is GantryMemberType.Brace or GantryMemberType.BraceLeft or GantryMemberType.BraceRight).ToList())
+            sections[key] = new MemberSectionInput(new MaterialItem { Name = "S355", Standard = "EN 1993-1-1" }, new SectionItem { Name = "CHS 114.3x5", ProfileType = "CHS" });
+        gantry.SetMembers(sections);
+        return gantry;
+    }
 
     /// <summary>Butterfly and Building 2S1 get two plates (valley -10°, ridge +15°), the others one plate at 10°.</summary>
     public static StructureEvaluationInputUI Case(GantryType type, FoundationType foundation = FoundationType.Fixed)

@@ -47,8 +47,6 @@ public class FiniteElementStructure
     private SparseLDL? _factor;
     private bool _prepared;
 
-    public int NodeCount => _nodes.Count;
-
     public void Prepare(double mesh, ICalcProfiler? profiler = null)
     {
         using var _ = profiler?.Measure("FE.Prepare");
@@ -215,7 +213,7 @@ public class FiniteElementStructure
             var lcLoads = LoadCases.ToDictionary(lc => lc, lc => _elements.Select(e => Condensed(e, lc)).ToArray());
             NumberEquations(lcLoads.Values);
             BuildPattern();
-            _factor = Factorize(Assemble(k => _elements[k].K0g), "first order");
+            _factor = Factorize(Assemble(null), "first order");
             foreach (var lc in LoadCases)
             {
                 var loads = lcLoads[lc];
@@ -367,15 +365,23 @@ public class FiniteElementStructure
         _perm = CSparse.Ordering.AMD.Generate<double>(a, CSparse.ColumnOrdering.MinimumDegreeAtPlusA);
     }
 
-    /// <summary>Values of the global matrix in the pattern, from each element's global 12×12.</summary>
-    private double[] Assemble(Func<int, double[,]> global)
+    /// <summary>Values of the global matrix in the pattern: K0, plus the geometric stiffness of the axial
+    /// forces n when given.</summary>
+    private double[] Assemble(double[]? n)
     {
         var v = new double[_rowIdx.Length];
         for (int k = 0; k < _elements.Count; k++)
         {
-            var g = global(k);
+            var e = _elements[k];
+            double nk = n?[k] ?? 0;
+            var g = e.HasRelease && nk != 0 ? e.ToGlobal(e.LocalStiffness(nk)) : e.K0g;
+            bool geo = !e.HasRelease && nk != 0;
             for (int i = 0; i < 12; i++)
-                for (int j = 0; j < 12; j++) { int slot = _map[144 * k + 12 * i + j]; if (slot >= 0) v[slot] += g[i, j]; }
+                for (int j = 0; j < 12; j++)
+                {
+                    int slot = _map[144 * k + 12 * i + j];
+                    if (slot >= 0) v[slot] += geo ? g[i, j] + nk * e.Kg1g[i, j] : g[i, j];
+                }
         }
         return v;
     }
@@ -488,14 +494,7 @@ public class FiniteElementStructure
             loads[k] = f;
         }
         var n = first.P.Select((p0, k) => BeamElement.AxialForce(p0, loads[k])).ToArray();
-        var ldl = Factorize(Assemble(k =>
-        {
-            var e = _elements[k];
-            if (e.HasRelease) return e.ToGlobal(e.LocalStiffness(n[k]));
-            var g = new double[12, 12];
-            for (int i = 0; i < 12; i++) for (int j = 0; j < 12; j++) g[i, j] = e.K0g[i, j] + n[k] * e.Kg1g[i, j];
-            return g;
-        }), name);
+        var ldl = Factorize(Assemble(n), name);
         var u = new double[6 * _nodes.Count];
         double[][] EndForces() => _elements.Select((e, k) => e.EndForces(e.ToLocal(e.Gather(u)), n[k], loads[k])).ToArray();
         for (int it = 0; it < 100; it++)
@@ -544,9 +543,9 @@ public class FiniteElementStructure
             var frame = starting[k] ?? ending[k];
             int n = fm.NodeIds[k];
             if (frame == null) { disp[eps] = new MemberDisplacement(0, 0, 0, 0, 0, 0, u[6 * n], u[6 * n + 1], u[6 * n + 2]); continue; }
-            var ug = new double[12]; Array.Copy(u, 6 * n, ug, 0, 6);
-            var ul = frame.ToLocal(ug);
-            disp[eps] = new MemberDisplacement(ul[0], ul[1], ul[2], ul[3], ul[4], ul[5], u[6 * n], u[6 * n + 1], u[6 * n + 2]);
+            var lm = frame.Lambda; int o = 6 * n;
+            double L(int r, int b) => lm[r, 0] * u[o + b] + lm[r, 1] * u[o + b + 1] + lm[r, 2] * u[o + b + 2];
+            disp[eps] = new MemberDisplacement(L(0, 0), L(1, 0), L(2, 0), L(0, 3), L(1, 3), L(2, 3), u[o], u[o + 1], u[o + 2]);
         }
         fm.InternalForces[name] = forces;
         fm.Displacements[name] = disp;
@@ -556,8 +555,8 @@ public class FiniteElementStructure
 
     /// <summary>ψ0 of snow: 0.5 at altitude ≤ 1000 m, else 0.7 (EN 1990 Table A1.1 and French annex; the one
     /// BuildingUse, NormalBatiment, takes these values).</summary>
-    public double Psi0Snow => Altitude <= 1000 ? 0.5 : 0.7;
-    public double Psi0Wind => 0.6;
+    private double Psi0Snow => Altitude <= 1000 ? 0.5 : 0.7;
+    private const double Psi0Wind = 0.6;
 
     /// <summary>
     /// ULS 6.10 (γG 1.35, or 1.0 when the variable actions lift, γQ 1.5), accidental 6.11 (G + Ad, ψ2 = 0 for

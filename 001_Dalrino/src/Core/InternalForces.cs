@@ -6,7 +6,3 @@ namespace Dalrino.Core;
 /// with z up has My &lt; 0).
 /// </summary>
 public readonly record struct InternalForces(double N, double Vy, double Vz, double Mx, double My, double Mz);
-
-/// <summary>Displacement of a mesh node: local translations (m) and rotations (rad), and the global translations.</summary>
-public readonly record struct MemberDisplacement(double Ux, double Uy, double Uz, double Rx, double Ry, double Rz,
-    double GlobalUx, double GlobalUy, double GlobalUz);

@@ -59,13 +59,6 @@ public class Member
         return PointsData[i].Point.Interpolate(PointsData[i + 1].Point, t);
     }
 
-    /// <summary>Unit vector of the axis at eps (of the segment holding it).</summary>
-    public Point GetDirection(double eps)
-    {
-        var (i, _) = Locate(eps);
-        return (PointsData[i + 1].Point - PointsData[i].Point).Normalize();
-    }
-
     /// <summary>
     /// Section at eps: interpolated between the point data, deepened over a haunch
     /// (CustomIPEGeometry.GetGeometry) and multiplied over a MultiplierChar span.

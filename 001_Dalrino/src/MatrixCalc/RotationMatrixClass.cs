@@ -32,6 +32,4 @@ public static class RotationMatrixClass
     }
 
     public static Vector<double> SwitchVectorFromGlobalToLocal(Matrix<double> r, Vector<double> v) => r * v;
-
-    public static Vector<double> SwitchVectorFromLocalToGlobal(Matrix<double> r, Vector<double> v) => r.TransposeThisAndMultiply(v);
 }
