@@ -14,6 +14,19 @@ public class LoadsTests
 {
     /// <summary>J1 for each gantry type: gantry members with the input's sections and colour,
     /// cleats, purlins carrying the plate loads, roof bracing, liernes and the vertical bracing.</summary>
+    /// <summary>J11: a CalcProfiler handed in as ICalcProfiler times the calculation phases.</summary>
+    [Fact]
+    public void Calculate_TimesItsPhasesWithTheProfiler()
+    {
+        var profiler = new CalcProfiler();
+        StructureEvaluationService.CreateDefault().Calculate(TestCases.Case(GantryType.SimpleCanopy), profiler: profiler);
+        var names = profiler.Entries.Select(e => e.Name).ToList();
+        Assert.Contains("API.MapInput", names);
+        Assert.Contains("API.Structure.Gantry", names);
+        Assert.Contains("API.Structure.OtherMembers.plates", names);
+        Assert.All(profiler.Entries, e => Assert.InRange(e.ElapsedMs, 0, profiler.TotalMs));
+    }
+
     [Theory]
     [InlineData(GantryType.SimpleCanopy, FoundationType.Fixed, 3, 0)]
     [InlineData(GantryType.DoubleCanopy, FoundationType.Fixed, 4, 0)]
