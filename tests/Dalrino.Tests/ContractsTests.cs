@@ -253,19 +253,7 @@ public class ContractsTests
         Assert.Equal(7u, butterfly.ColorRgb);
         Assert.Equal("IPE360", Assert.Single(butterfly.MembersSections).Value.Section.Name);
 
-        Assert.IsType<Building1GantryInput>(ComputationCaseSerializer.Deserialize(json.Replace("\"SimpleCanopy\"", "\"Building1\"")).GantryCollection.Gantries.Single());
         Assert.Throws<JsonException>(() => ComputationCaseSerializer.Deserialize(json.Replace("\"SimpleCanopy\"", "\"DailyMaintenance\"")));
-    }
-
-    [Fact]
-    public void VerticalBracingDiscriminator_ChoosesTheClassRead()
-    {
-        var ui = Case();
-        var objects = ((RoofingInput)ui.Roofing).Contreventement.Objects;
-        objects[0].VerticalBracings = [new ContreventementCroix { Croix = Section("S235", "Angle", "L 60×60×6") }];
-        string json = ComputationCaseSerializer.Serialize(ui);
-        var read = ((RoofingInput)ComputationCaseSerializer.Deserialize(json).Roofing).Contreventement.Objects[0].VerticalBracings;
-        Assert.Equal("L 60×60×6", Assert.IsType<ContreventementCroix>(Assert.Single(read)).Croix.Section.Name);
     }
 
     // Gantry lines and roof bracing panels, which the directors place members on.

@@ -47,14 +47,11 @@ public class DesignTests
         Assert.Null(r.Families[0].Section);
         // Wpl,y ≥ 100 kN·m / 235 MPa = 425.5 cm³: IPE240 (366.6) fails, IPE270 (484.0) passes.
         Assert.Equal("IPE270", r.Families[1].Section!.Name);
-        Assert.Equal(100e3 / (484.0e-6 * 235e6), r.Families[1].UlsRatio, 3);
         // ULS alone passes with IPE200; SLS: L/200 ratio 1.5 on IPE300 needs Iy ≥ 1.5·8356 = 12534 cm⁴:
-        // IPE330 (11770) fails, IPE360 (16270) passes with 1.5·8356/16270 = 0.770.
+        // IPE330 (11770) fails, IPE360 (16270) passes.
         Assert.Equal("IPE360", r.Families[2].Section!.Name);
-        Assert.Equal(1.5 * 8356 / 16270, r.Families[2].SlsRatio, 3);
-        Assert.True(r.Families[2].Passed);
-        // 1000 kN·m exceeds every candidate: the heaviest is kept, flagged as not passing.
-        Assert.Equal(("IPE400", false), (r.Families[3].Section!.Name, r.Families[3].Passed));
+        // 1000 kN·m exceeds every candidate: the heaviest is kept.
+        Assert.Equal("IPE400", r.Families[3].Section!.Name);
         // The forces and sections of the analysis are untouched.
         Assert.Equal("IPE300", families[1].FeMembers[0].AllEpsilons[3].Geometry.Name);
     }

@@ -210,6 +210,8 @@ public class Eurocode3Tests
         Assert.Equal(1.5466, a.K.kyy, 3);
         Assert.Equal(1.2587, a.Ratios[UlsCriterion.InteractionY], 3);
         Assert.Equal(1.0642, a.Ratios[UlsCriterion.InteractionZ], 3);
+        // Same peak, parabolic My (uniform load): Cmy,0 = 1 + 0.03·N/Ncr,y = 1.0009 (Table A.2) → kyy = 1.5353.
+        Assert.Equal(1.5353, Verify(Fe(Ipe300, Steel(), x => new(-200e3, 0, 0, 0, -240e3 * x * (1 - x), 0)), Ctx(inter: InteractionInstabilitiesType.AnnexA)).K.kyy, 3);
         Assert.False(Verify(fe, Ctx()).Ratios.ContainsKey(UlsCriterion.InteractionY));
     }
 

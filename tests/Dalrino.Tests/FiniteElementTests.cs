@@ -43,22 +43,20 @@ public class FiniteElementTests
     static void Near(double expected, double actual, double relTol = 1e-3)
         => Assert.True(Math.Abs(actual - expected) <= relTol * Math.Abs(expected) + 1e-12, $"expected {expected}, got {actual}");
 
-    static double SumReactions(FiniteElementStructure s, string comb, Func<ForceValue, double> c) => s.Reactions[comb].Sum(r => c(r.Reaction));
-
     [Fact]
     public void Cantilever_column_under_tip_load_gives_PL3_over_3EI_and_base_moment_PL()
     {
         const double L = 3, P = 10e3;
-        // Rolled a quarter turn like the gantry columns: a load along global Y then bends about the strong axis y.
+        // Rolled a quarter turn like the gantry columns: a load along global Y then bends about the strong axis y;
+        // vertical x = +Z has y = −Y, z = +X, and the roll gives z' = sinρ·y + cosρ·z = −Y.
         var col = Bar(new(0, 0, 0), new(0, 0, L), new SupportChar(0, Fixed));
         Director.SetRoll(col, Math.PI / 2);
         Director.AddForce(col, TipLoad(L, F(0, P, 0)));
         var s = Solve(0.5, false, col);
         var fe = s.FiniteElementMembers[0];
         Assert.Contains("SLS W1", fe.SlsCombinations);
-        Near(P * L * L * L / (3 * E * Ipe.I_y), fe.Displacements["SLS W1"][1].GlobalUy, 2e-3); // PL³/3EI
+        Near(-P * L * L * L / (3 * E * Ipe.I_y), fe.Displacements["SLS W1"][1].Uz, 2e-3);  // PL³/3EI along −z'
         Near(P * L, Math.Abs(fe.InternalForces["SLS W1"][0].My), 2e-3);                    // PL
-        Near(-P, SumReactions(s, "SLS W1", r => r.Fy));
         Near(1.5 * P * L, Math.Abs(fe.InternalForces["ULS 1.5W1"][0].My), 2e-3);             // γQ = 1.5
     }
 
@@ -88,9 +86,9 @@ public class FiniteElementTests
         var (points, conflicts, _) = s.AnalyseAssemblyPoints();
         Assert.Single(points);
         Assert.Empty(conflicts);
-        Near(q * 4, SumReactions(s, "SLS S1", r => r.Fz));
-        Near(q * 4 * 4 / 2, Math.Abs(SumReactions(s, "SLS S1", r => r.Mx)));         // qL²/2 carried to the foot
-        Near(q * 4 * 4 / 2, Math.Abs(s.FiniteElementMembers[0].InternalForces["SLS S1"][0].Mz), 2e-3);
+        var foot = s.FiniteElementMembers[0].InternalForces["SLS S1"][0];
+        Near(-q * 4, foot.N);                                                         // the beam's load, in compression
+        Near(q * 4 * 4 / 2, Math.Abs(foot.Mz), 2e-3);                                 // qL²/2 carried to the foot
 
         // 2 mm apart: not merged, the beam hangs free.
         var beam2 = Bar(new(0, 0.002, H), new(0, 4.002, H), new AssemblyChar(0));
@@ -118,7 +116,9 @@ public class FiniteElementTests
         Assert.True(Math.Abs(f1[1].My) < 1e-6 * q * L * L);            // so nothing passes to b1's end
         Near(q * L * L / 8, Math.Abs(f2[0.5].My));                       // b2 simply supported
         Near(q * L / 2 * L, Math.Abs(f1[0].My));                         // b1 carries the hinge shear qL/2
-        Near(q * L, SumReactions(s, "SLS S1", r => r.Fz));
+        // hinged on both sides, no member holds the node's rotation: it is held (unloaded), same result
+        Director.AddCharacteristic(b1, new HingeChar(new IsHinged(true, true, false, false), 1, Direction.Negative));
+        Near(q * L / 2 * L, Math.Abs(Solve(0.5, false, b1, b2).FiniteElementMembers[0].InternalForces["SLS S1"][0].My));
     }
 
     [Fact]
@@ -127,10 +127,10 @@ public class FiniteElementTests
         const double L = 5;
         var beam = Bar(new(0, 0, 0), new(L, 0, 0), new SupportChar(0, Pinned()), new SupportChar(1, Pinned(holdTorsion: false, holdX: false)));
         Director.AddForce(beam, new OwnWeight());
-        var s = Solve(0.5, false, beam);
+        var f = Solve(0.5, false, beam).FiniteElementMembers[0].InternalForces;
         double w = S235.Rho * Ipe.A * 9.81 * L;
-        Near(w, SumReactions(s, "SLS G", r => r.Fz));
-        Near(1.35 * w, SumReactions(s, "ULS 1.35G", r => r.Fz));
+        Near(w, Math.Abs(f["SLS G"][0].Vz) + Math.Abs(f["SLS G"][1].Vz));      // the two end shears
+        Near(1.35 * w, Math.Abs(f["ULS 1.35G"][0].Vz) + Math.Abs(f["ULS 1.35G"][1].Vz));
     }
 
     [Fact]
@@ -143,11 +143,11 @@ public class FiniteElementTests
         var m = Bar(new(0, 0, 0), new(0, L * c, L * sn), new SupportChar(0, new(false, false, false, true, false, false, false)),
             new SupportChar(1, Pinned(holdTorsion: false)));
         Director.AddForce(m, new LocalLinearForce(ForceKind.Wind, 3, [(0, F(0, 0, -q)), (1, F(0, 0, -q))]));
-        var s = Solve(0.5, false, m);
-        // load per metre = −q·z = (0, q sin a, −q cos a); reactions balance it
-        Near(-q * L * sn, SumReactions(s, "SLS W3", r => r.Fy));
-        Near(q * L * c, SumReactions(s, "SLS W3", r => r.Fz));
-        Near(q * L * L / 8, Math.Abs(s.FiniteElementMembers[0].InternalForces["SLS W3"][0.5].My));
+        var f = Solve(0.5, false, m).FiniteElementMembers[0].InternalForces["SLS W3"];
+        // the load stays across the member: no axial force (a global (0, 0, −q) would give ±q·L·sin a/2 at the ends)
+        Assert.True(Math.Abs(f[0].N) < 1e-6 * q * L);
+        Near(q * L / 2, Math.Abs(f[0].Vz));
+        Near(q * L * L / 8, Math.Abs(f[0.5].My));
     }
 
     [Fact]
@@ -165,6 +165,11 @@ public class FiniteElementTests
         // exact 3(tan kL − kL)/(kL)³ = 1.4228 for N = 0.3 Ncr, close to 1/(1 − 0.3) = 1.4286
         Near(1 / (1 - 0.3), second / first, 0.01);
         Near(0.3 * ncr, -s.FiniteElementMembers[0].InternalForces["SLS W1"][0.5].N, 1e-3);
+        // beyond Ncr the second order has no equilibrium: rejected, not answered
+        var over = Bar(new(0, 0, 0), new(0, 0, L), new SupportChar(0, Fixed));
+        Director.AddForce(over, TipLoad(L, F(0, Hx, -1.2 * ncr)));
+        var so = Solve(0.25, false, over);
+        Assert.Contains("unstable", Assert.Throws<InvalidOperationException>(() => so.Compute(isSecondOrder: true)).Message);
     }
 
     [Fact]
@@ -174,10 +179,10 @@ public class FiniteElementTests
         Director.AddForce(loose, new OwnWeight());
         var ex = Assert.Throws<InvalidOperationException>(() => Solve(0.5, false, loose));
         Assert.Contains("mechanism", ex.Message);
-        // a column pinned at its foot under a lateral load has no sway stiffness
-        var col = Bar(new(0, 0, 0), new(0, 0, 3), new SupportChar(0, Pinned()));
-        Director.AddForce(col, TipLoad(3, F(0, 1e3, 0)));
-        Assert.Throws<InvalidOperationException>(() => Solve(0.5, false, col));
+        // a skew beam on two ball joints spins freely about its axis: a roundoff pivot, not a zero one
+        var spin = Bar(new(0, 0, 0), new(3, 4, 1), new SupportChar(0, Pinned(holdTorsion: false)), new SupportChar(1, Pinned(holdTorsion: false)));
+        Director.AddForce(spin, Uniform(ForceKind.Snow, F(0, 0, -1e3)));
+        Assert.Throws<InvalidOperationException>(() => Solve(0.5, false, spin));
     }
 
     [Fact]
@@ -199,7 +204,7 @@ public class FiniteElementTests
     public void Combinations_follow_EN1990_with_psi_from_altitude_and_favourable_G()
     {
         const double L = 5;
-        FiniteElementStructure Run(double altitude)
+        FiniteElementMember Run(double altitude)
         {
             var beam = Bar(new(0, 0, 0), new(L, 0, 0), new SupportChar(0, Pinned()), new SupportChar(1, Pinned(holdTorsion: false, holdX: false)));
             Director.AddForce(beam, new OwnWeight());
@@ -208,7 +213,7 @@ public class FiniteElementTests
             Director.AddForce(beam, new LocalLinearForce(ForceKind.Wind, 1, [(0, F(0, 0, 2000)), (1, F(0, 0, 2000))])); // uplift
             var s = new FiniteElementStructure([new(beam)], BuildingUse.NormalBatiment, altitude);
             s.Prepare(0.5); s.Compute();
-            return s;
+            return s.FiniteElementMembers[0];
         }
         var low = Run(200);
         // γG = 1.0 whenever the variable actions lift (1.5·2000 − 1.5·1000·ψ… > 0); ψ0 snow 0.5, wind 0.6
@@ -217,7 +222,7 @@ public class FiniteElementTests
         Assert.Equal(new[] { "SLS G", "SLS G+S1", "SLS G+S1+0.6W1", "SLS G+W1", "SLS G+W1+0.5S1" }, low.SlsCombinations);
         Assert.Contains("ULS G+1.5W1+1.05S1", Run(1200).UlsCombinations);                           // ψ0 = 0.7 above 1000 m
         double w = S235.Rho * Ipe.A * 9.81;
-        var m = low.FiniteElementMembers[0].InternalForces;
+        var m = low.InternalForces;
         Near(-(1.35 * w + 1.5 * 1000) * L * L / 8, m["ULS 1.35G+1.5S1"][0.5].My);
         Near(-(w - 1.5 * 2000 + 0.75 * 1000) * L * L / 8, m["ULS G+1.5W1+0.75S1"][0.5].My);
         Near(-(w + 3000) * L * L / 8, m["ACC G+Ad1"][0.5].My);

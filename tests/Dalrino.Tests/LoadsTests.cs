@@ -12,8 +12,6 @@ namespace Dalrino.Tests;
 
 public class LoadsTests
 {
-    /// <summary>J1 for each gantry type: gantry members with the input's sections and colour,
-    /// cleats, purlins carrying the plate loads, roof bracing, liernes and the vertical bracing.</summary>
     /// <summary>J11: a CalcProfiler handed in as ICalcProfiler times the calculation phases.</summary>
     [Fact]
     public void Calculate_TimesItsPhasesWithTheProfiler()
@@ -27,6 +25,8 @@ public class LoadsTests
         Assert.All(profiler.Entries, e => Assert.InRange(e.ElapsedMs, 0, profiler.TotalMs));
     }
 
+    /// <summary>J1 for each gantry type: gantry members with the input's sections and colour,
+    /// cleats, purlins carrying the plate loads, roof bracing, liernes and the vertical bracing.</summary>
     [Theory]
     [InlineData(GantryType.SimpleCanopy, FoundationType.Fixed, 3, 0)]
     [InlineData(GantryType.DoubleCanopy, FoundationType.Fixed, 4, 0)]
@@ -118,10 +118,11 @@ public class LoadsTests
         Assert.Equal(678.69, result.WindChar.WindCharRight.PeakPressure, 1);
         // Category IIIb (z0 = 0.5, zmin = 9 > 5): kr = 0.22323, cr = 0.64522, vm = 15.485, Iv = 0.31923: 475.08 Pa.
         Assert.Equal(475.08, result.WindChar.WindCharLeft.PeakPressure, 1);
-        // Table 7.6 at 10°: A 1.2 downward, uplift φ = 0 -1.5 (right face), φ = 0.5 -1.8 (left face).
-        Assert.Equal(1.2, result.WindCoef.CoefficientCollaspingRight.CoefficientA, 9);
-        Assert.Equal(-1.5, result.WindCoef.CoefficientLiftingRight.CoefficientA, 9);
-        Assert.Equal(-1.8, result.WindCoef.CoefficientLiftingLeft.CoefficientA, 9);
+        // Table 7.6 at 10°, zone A: downward 1.2, uplift -1.5 at φ = 0 (right face), -1.8 at φ = 0.5
+        // (left face); stored along the plate's upward normal, so with the sign changed.
+        Assert.Equal(-1.2, result.WindCoef.CoefficientCollaspingRight.CoefficientA, 9);
+        Assert.Equal(1.5, result.WindCoef.CoefficientLiftingRight.CoefficientA, 9);
+        Assert.Equal(1.8, result.WindCoef.CoefficientLiftingLeft.CoefficientA, 9);
     }
 
     /// <summary>The line loads of the purlins of one plate add up to the area load on the plate width.</summary>

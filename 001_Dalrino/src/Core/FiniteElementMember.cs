@@ -27,12 +27,8 @@ public class FiniteElementMember
     public List<string> AccidentalCombinations { get; } = [];
     public List<string> SlsCombinations { get; } = [];
 
-    /// <summary>The member's supports, in increasing position (the order of every reaction list).</summary>
-    public List<SupportChar> Supports => Member.Characteristics.OfType<SupportChar>().OrderBy(s => s.Position).ToList();
-
-    /// <summary>After <see cref="Compute(double)"/>: reactions (global axes, N and N·m, exerted by each support on
-    /// the member) per load case of the member's own forces, one entry per <see cref="Supports"/> item.</summary>
-    public Dictionary<(ForceKind Kind, int Id), List<ForceValue>> SupportReactions { get; } = [];
+    /// <summary>The member's supports, in increasing position (the order of the reaction list).</summary>
+    internal List<SupportChar> Supports => Member.Characteristics.OfType<SupportChar>().OrderBy(s => s.Position).ToList();
 
     private FiniteElementStructure? _standalone;
 
@@ -42,7 +38,7 @@ public class FiniteElementMember
 
     /// <summary>Meshes the member for a structure: a node at 0, 1, every characteristic, point-data and fixed-point
     /// position, then elements no longer than mesh between them.</summary>
-    public void Mesh(double mesh)
+    internal void Mesh(double mesh)
     {
         var m = Member;
         if (m.PointsData.Count < 2) throw new InvalidOperationException($"Member '{m.Name}' has fewer than two points.");
@@ -91,9 +87,6 @@ public class FiniteElementMember
         _standalone = new FiniteElementStructure([this], BuildingUse.NormalBatiment, 0);
         _standalone.Prepare(mesh);
         _standalone.Compute(false);
-        SupportReactions.Clear();
-        foreach (var lc in _standalone.LoadCases)
-            SupportReactions[lc] = _standalone.SupportReactionsOf(this, _standalone.LoadCaseReactions[lc]);
     }
 
     /// <summary>After <see cref="Compute(double)"/>: the reactions of each support (order of <see cref="Supports"/>,

@@ -12,30 +12,23 @@ namespace Dalrino.Core;
 /// </summary>
 public class FiniteElementStructure
 {
+    /// <summary>The one BuildingUse (NormalBatiment) takes the ψ of <see cref="Psi0Snow"/> and <see cref="Psi0Wind"/>.</summary>
     public FiniteElementStructure(List<FiniteElementMember> members, BuildingUse use, double altitude)
     {
         FiniteElementMembers = members;
-        Use = use;
-        Altitude = altitude;
+        _altitude = altitude;
     }
 
     public List<FiniteElementMember> FiniteElementMembers { get; }
-    public BuildingUse Use { get; }
-    public double Altitude { get; }
 
-    public List<(ForceKind Kind, int Id)> LoadCases { get; } = [];
+    private readonly double _altitude;
+    private readonly List<(ForceKind Kind, int Id)> _loadCases = [];
     /// <summary>Combination name → factor per load case.</summary>
-    public Dictionary<string, Dictionary<(ForceKind Kind, int Id), double>> Combinations { get; } = [];
-    public List<string> UlsCombinations { get; } = [];
-    public List<string> AccidentalCombinations { get; } = [];
-    public List<string> SlsCombinations { get; } = [];
-    /// <summary>Support reactions (global axes, exerted by the supports on the structure) per combination name.</summary>
-    public Dictionary<string, List<(int NodeId, Point Point, ForceValue Reaction)>> Reactions { get; } = [];
-    /// <summary>Nodal reactions (6 per node, global) per load case.</summary>
-    internal Dictionary<(ForceKind, int), double[]> LoadCaseReactions { get; } = [];
+    private readonly Dictionary<string, Dictionary<(ForceKind Kind, int Id), double>> _combinations = [];
+    private readonly List<string> _uls = [], _acc = [], _sls = [];
 
     /// <summary>Merging distance of assembly points (m).</summary>
-    public const double AssemblyTolerance = 1e-3;
+    private const double AssemblyTolerance = 1e-3;
 
     private readonly List<Point> _nodes = [];
     private readonly List<(int Node, FiniteElementMember Member, double Eps, Point Point)> _assemblyPoints = [];
@@ -50,7 +43,7 @@ public class FiniteElementStructure
     public void Prepare(double mesh, ICalcProfiler? profiler = null)
     {
         using var _ = profiler?.Measure("FE.Prepare");
-        _nodes.Clear(); _assemblyPoints.Clear(); _elements.Clear(); LoadCases.Clear(); _factor = null;
+        _nodes.Clear(); _assemblyPoints.Clear(); _elements.Clear(); _loadCases.Clear(); _factor = null;
         var grid = new Dictionary<(long, long, long), List<int>>();
         foreach (var fm in FiniteElementMembers)
         {
@@ -81,7 +74,7 @@ public class FiniteElementStructure
             }
             BuildElements(fm);
         }
-        LoadCases.AddRange(_elements.SelectMany(e => e.Loads.Keys).Distinct().OrderBy(k => k.Item1).ThenBy(k => k.Item2));
+        _loadCases.AddRange(_elements.SelectMany(e => e.Loads.Keys).Distinct().OrderBy(k => k.Item1).ThenBy(k => k.Item2));
         _prepared = true;
     }
 
@@ -204,38 +197,36 @@ public class FiniteElementStructure
     public void Compute(bool isSecondOrder = false, ICalcProfiler? profiler = null)
     {
         if (!_prepared) throw new InvalidOperationException("Prepare(mesh) must run before Compute.");
-        Combinations.Clear(); UlsCombinations.Clear(); AccidentalCombinations.Clear(); SlsCombinations.Clear();
-        Reactions.Clear(); LoadCaseReactions.Clear();
+        _combinations.Clear(); _uls.Clear(); _acc.Clear(); _sls.Clear();
         var lcU = new Dictionary<(ForceKind, int), double[]>();
         var lcP = new Dictionary<(ForceKind, int), double[][]>();
         using (profiler?.Measure("FE.Solve.LoadCases"))
         {
-            var lcLoads = LoadCases.ToDictionary(lc => lc, lc => _elements.Select(e => Condensed(e, lc)).ToArray());
+            var lcLoads = _loadCases.ToDictionary(lc => lc, lc => _elements.Select(e => Condensed(e, lc)).ToArray());
             NumberEquations(lcLoads.Values);
             BuildPattern();
             _factor = Factorize(Assemble(null), "first order");
-            foreach (var lc in LoadCases)
+            foreach (var lc in _loadCases)
             {
                 var loads = lcLoads[lc];
                 var u = Solve(_factor, loads);
                 lcU[lc] = u;
                 lcP[lc] = _elements.Select((e, i) => BeamElement.EndForces(e.K0, e.ToLocal(e.Gather(u)), loads[i])).ToArray();
-                LoadCaseReactions[lc] = NodalReactions(lcP[lc]);
             }
         }
         BuildCombinations();
-        var results = new (double[] U, double[][] P)[Combinations.Count];
-        var names = Combinations.Keys.ToList();
+        var results = new (double[] U, double[][] P)[_combinations.Count];
+        var names = _combinations.Keys.ToList();
         using (profiler?.Measure(isSecondOrder ? "FE.Solve.SecondOrder" : "FE.Solve.Combinations"))
         {
             if (!isSecondOrder)
-                for (int c = 0; c < names.Count; c++) results[c] = Superpose(Combinations[names[c]], lcU, lcP);
+                for (int c = 0; c < names.Count; c++) results[c] = Superpose(_combinations[names[c]], lcU, lcP);
             else
             {
                 var errors = new System.Collections.Concurrent.ConcurrentBag<Exception>();
                 Parallel.For(0, names.Count, new ParallelOptions { MaxDegreeOfParallelism = Environment.ProcessorCount }, c =>
                 {
-                    try { results[c] = SecondOrder(names[c], Combinations[names[c]], Superpose(Combinations[names[c]], lcU, lcP)); }
+                    try { results[c] = SecondOrder(names[c], _combinations[names[c]], Superpose(_combinations[names[c]], lcU, lcP)); }
                     catch (Exception ex) { errors.Add(ex); }
                 });
                 if (!errors.IsEmpty) throw errors.First();
@@ -246,19 +237,16 @@ public class FiniteElementStructure
             foreach (var fm in FiniteElementMembers)
             {
                 fm.InternalForces.Clear(); fm.Displacements.Clear();
-                fm.UlsCombinations.Clear(); fm.UlsCombinations.AddRange(UlsCombinations);
-                fm.AccidentalCombinations.Clear(); fm.AccidentalCombinations.AddRange(AccidentalCombinations);
-                fm.SlsCombinations.Clear(); fm.SlsCombinations.AddRange(SlsCombinations);
+                fm.UlsCombinations.Clear(); fm.UlsCombinations.AddRange(_uls);
+                fm.AccidentalCombinations.Clear(); fm.AccidentalCombinations.AddRange(_acc);
+                fm.SlsCombinations.Clear(); fm.SlsCombinations.AddRange(_sls);
             }
-            var supports = Enumerable.Range(0, _nodes.Count).Where(n => Enumerable.Range(0, 6).Any(d => _held[6 * n + d])).ToList();
             var index = new Dictionary<BeamElement, int>();
             for (int i = 0; i < _elements.Count; i++) index[_elements[i]] = i;
             for (int c = 0; c < names.Count; c++)
             {
                 var (u, p) = results[c];
                 foreach (var fm in FiniteElementMembers) WriteMemberResults(fm, names[c], u, p, index);
-                var r = NodalReactions(p);
-                Reactions[names[c]] = supports.Select(n => (n, _nodes[n], ToForce(r, n))).ToList();
             }
         }
     }
@@ -397,26 +385,34 @@ public class FiniteElementStructure
                 ? $"The structure cannot be solved: it is a mechanism or is not supported ({ex.Message})."
                 : $"The structure is unstable under the combination {what} (second order: {ex.Message}).", ex);
         }
-        CheckPivots(ldl, what);
+        CheckPivots(ldl, a, what);
         return ldl;
     }
 
+    // CSparse (4.3) keeps the LDLᵀ pivots private and has no public way to read them; a roundoff-small
+    // pivot (a mechanism) is seen only there.
     private static readonly FieldInfo? LdlD = typeof(SparseLDL).GetField("D", BindingFlags.NonPublic | BindingFlags.Instance);
     private static readonly FieldInfo? LdlS = typeof(SparseLDL).GetField("S", BindingFlags.NonPublic | BindingFlags.Instance);
 
-    /// <summary>A pivot that is not clearly positive means a mechanism (first order) or an instability (second order).</summary>
-    private void CheckPivots(SparseLDL ldl, string what)
+    /// <summary>A pivot that is not clearly positive means a mechanism (first order) or an instability (second order).
+    /// Without the pivots, a Cholesky factorization (public, it fails on a pivot ≤ 0) tells the same for all but
+    /// roundoff-small positive pivots; of those, the residual check of Solve meets the loaded ones.</summary>
+    private void CheckPivots(SparseLDL ldl, CSparse.Double.SparseMatrix a, string what)
     {
-        if (LdlD?.GetValue(ldl) is not double[] d) return;
+        var fail = new InvalidOperationException(what == "first order"
+            ? "The structure cannot be solved: it is a mechanism or is not supported (a stiffness pivot is zero or negative)."
+            : $"The structure is unstable under the combination {what}: the axial forces exceed the critical load (second order).");
+        if (LdlD?.GetValue(ldl) is not double[] d)
+        {
+            try { SparseCholesky.Create(a, _perm); } catch (Exception) { throw fail; }
+            return;
+        }
         var q = LdlS?.GetValue(ldl) is { } s ? s.GetType().GetField("q")?.GetValue(s) as int[] : null;
         double max = _diag.Max();
         for (int k = 0; k < d.Length && k < _neq; k++)
         {
             double ref0 = q != null && q.Length >= _neq ? _diag[q[k]] : max;
-            if (!(d[k] > 1e-11 * ref0))
-                throw new InvalidOperationException(what == "first order"
-                    ? "The structure cannot be solved: it is a mechanism or is not supported (a stiffness pivot is zero or negative)."
-                    : $"The structure is unstable under the combination {what}: the axial forces exceed the critical load (second order).");
+            if (!(d[k] > 1e-11 * ref0)) throw fail;
         }
     }
 
@@ -555,7 +551,7 @@ public class FiniteElementStructure
 
     /// <summary>ψ0 of snow: 0.5 at altitude ≤ 1000 m, else 0.7 (EN 1990 Table A1.1 and French annex; the one
     /// BuildingUse, NormalBatiment, takes these values).</summary>
-    private double Psi0Snow => Altitude <= 1000 ? 0.5 : 0.7;
+    private double Psi0Snow => _altitude <= 1000 ? 0.5 : 0.7;
     private const double Psi0Wind = 0.6;
 
     /// <summary>
@@ -564,13 +560,13 @@ public class FiniteElementStructure
     /// </summary>
     private void BuildCombinations()
     {
-        var g = LoadCases.Where(l => l.Kind == ForceKind.Permanent).ToList();
-        var snow = LoadCases.Where(l => l.Kind == ForceKind.Snow).ToList();
-        var acc = LoadCases.Where(l => l.Kind == ForceKind.SnowAccidental).ToList();
-        var wind = LoadCases.Where(l => l.Kind == ForceKind.Wind).ToList();
+        var g = _loadCases.Where(l => l.Kind == ForceKind.Permanent).ToList();
+        var snow = _loadCases.Where(l => l.Kind == ForceKind.Snow).ToList();
+        var acc = _loadCases.Where(l => l.Kind == ForceKind.SnowAccidental).ToList();
+        var wind = _loadCases.Where(l => l.Kind == ForceKind.Wind).ToList();
         // vertical resultant of each load case (sum of the nodal loads along Z)
         var lift = new Dictionary<(ForceKind, int), double>();
-        foreach (var lc in LoadCases)
+        foreach (var lc in _loadCases)
             lift[lc] = _elements.Sum(e => e.Loads.TryGetValue(lc, out var f) ? e.ToGlobalVector(f)[2] + e.ToGlobalVector(f)[8] : 0);
         double ps = Psi0Snow, pw = Psi0Wind;
 
@@ -581,8 +577,8 @@ public class FiniteElementStructure
             foreach (var (lc, fac, label) in terms) { f[lc] = f.GetValueOrDefault(lc) + fac; if (label != "") parts.Add(label); }
             if (f.Count == 0) return;
             string name = $"{prefix} {string.Join("+", parts)}";
-            if (Combinations.ContainsKey(name)) return;
-            Combinations[name] = f;
+            if (_combinations.ContainsKey(name)) return;
+            _combinations[name] = f;
             list.Add(name);
         }
         ((ForceKind, int), double, string)[] G(double gamma) =>
@@ -590,30 +586,30 @@ public class FiniteElementStructure
         ((ForceKind, int), double, string) Q(double gamma, (ForceKind, int) l, string sym) => (l, gamma, $"{F(gamma)}{sym}{l.Item2}");
         double GammaG(params ((ForceKind, int), double)[] variable) => variable.Sum(v => v.Item2 * lift[v.Item1]) > 0 ? 1.0 : 1.35;
 
-        Add(UlsCombinations, "ULS", G(1.35));
+        Add(_uls, "ULS", G(1.35));
         foreach (var s in snow)
         {
-            Add(UlsCombinations, "ULS", [.. G(GammaG((s, 1.5))), Q(1.5, s, "S")]);
+            Add(_uls, "ULS", [.. G(GammaG((s, 1.5))), Q(1.5, s, "S")]);
             foreach (var w in wind)
-                Add(UlsCombinations, "ULS", [.. G(GammaG((s, 1.5), (w, 1.5 * pw))), Q(1.5, s, "S"), Q(1.5 * pw, w, "W")]);
+                Add(_uls, "ULS", [.. G(GammaG((s, 1.5), (w, 1.5 * pw))), Q(1.5, s, "S"), Q(1.5 * pw, w, "W")]);
         }
         foreach (var w in wind)
         {
-            Add(UlsCombinations, "ULS", [.. G(GammaG((w, 1.5))), Q(1.5, w, "W")]);
+            Add(_uls, "ULS", [.. G(GammaG((w, 1.5))), Q(1.5, w, "W")]);
             foreach (var s in snow)
-                Add(UlsCombinations, "ULS", [.. G(GammaG((w, 1.5), (s, 1.5 * ps))), Q(1.5, w, "W"), Q(1.5 * ps, s, "S")]);
+                Add(_uls, "ULS", [.. G(GammaG((w, 1.5), (s, 1.5 * ps))), Q(1.5, w, "W"), Q(1.5 * ps, s, "S")]);
         }
-        foreach (var a in acc) Add(AccidentalCombinations, "ACC", [.. G(1.0), Q(1.0, a, "Ad")]);
-        Add(SlsCombinations, "SLS", G(1.0));
+        foreach (var a in acc) Add(_acc, "ACC", [.. G(1.0), Q(1.0, a, "Ad")]);
+        Add(_sls, "SLS", G(1.0));
         foreach (var s in snow)
         {
-            Add(SlsCombinations, "SLS", [.. G(1.0), Q(1.0, s, "S")]);
-            foreach (var w in wind) Add(SlsCombinations, "SLS", [.. G(1.0), Q(1.0, s, "S"), Q(pw, w, "W")]);
+            Add(_sls, "SLS", [.. G(1.0), Q(1.0, s, "S")]);
+            foreach (var w in wind) Add(_sls, "SLS", [.. G(1.0), Q(1.0, s, "S"), Q(pw, w, "W")]);
         }
         foreach (var w in wind)
         {
-            Add(SlsCombinations, "SLS", [.. G(1.0), Q(1.0, w, "W")]);
-            foreach (var s in snow) Add(SlsCombinations, "SLS", [.. G(1.0), Q(1.0, w, "W"), Q(ps, s, "S")]);
+            Add(_sls, "SLS", [.. G(1.0), Q(1.0, w, "W")]);
+            foreach (var s in snow) Add(_sls, "SLS", [.. G(1.0), Q(1.0, w, "W"), Q(ps, s, "S")]);
         }
     }
 

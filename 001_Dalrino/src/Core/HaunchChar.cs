@@ -12,11 +12,11 @@ public class HaunchChar(double position, double side, double ratio, bool isRebar
     public double Ratio { get; } = ratio;
     public bool IsRebar { get; } = isRebar;
 
-    public double Start => Math.Min(Position, Side);
-    public double End => Math.Max(Position, Side);
+    internal double Start => Math.Min(Position, Side);
+    internal double End => Math.Max(Position, Side);
 
     /// <summary>Height increase ratio at eps (0 outside the haunch).</summary>
-    public double RatioAt(double eps)
+    internal double RatioAt(double eps)
     {
         if (eps < Start - 1e-12 || eps > End + 1e-12 || End - Start <= 0) return 0;
         return Ratio * Math.Clamp(Math.Abs(eps - Position) / (End - Start), 0, 1);

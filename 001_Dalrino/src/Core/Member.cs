@@ -17,11 +17,11 @@ public class Member
     public double[] FixedPointsY { get; set; } = [];
     public double[] FixedPointsZ { get; set; } = [];
     /// <summary>Roll of the section about its axis (rad).</summary>
-    public double Roll { get; set; }
+    internal double Roll { get; set; }
     /// <summary>Every point-data position is also an assembly node (SetPointsData*'s addNodes).</summary>
-    public bool AddNodes { get; set; }
+    internal bool AddNodes { get; set; }
     /// <summary>Sections vary linearly between point data (otherwise each segment keeps its start section).</summary>
-    public bool InterpolateSections { get; set; } = true;
+    internal bool InterpolateSections { get; set; } = true;
     /// <summary>
     /// Small fraction of the length used by loads to turn a step into a steep ramp (0.2 ± Offset).
     /// Set when the member is meshed: a thousandth of the mesh element.
@@ -87,7 +87,7 @@ public class Member
             : new MultipliedGeometry(g, k);
     }
 
-    public IMaterial GetInterpolatedMaterial(double eps)
+    internal IMaterial GetInterpolatedMaterial(double eps)
     {
         if (PointsData.Count == 1) return PointsData[0].Material;
         var (i, t) = Locate(eps);

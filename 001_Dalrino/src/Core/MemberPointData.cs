@@ -6,8 +6,8 @@ namespace Dalrino.Core;
 /// and material there; both are interpolated between points.</summary>
 public class MemberPointData(double epsilon, Point point, IGeometry geometry, IMaterial material)
 {
-    public double Epsilon { get; set; } = epsilon;
-    public Point Point { get; set; } = point;
+    public double Epsilon { get; } = epsilon;
+    public Point Point { get; } = point;
     public IGeometry Geometry { get; set; } = geometry;
-    public IMaterial Material { get; set; } = material;
+    public IMaterial Material { get; } = material;
 }

@@ -10,7 +10,6 @@ public readonly record struct Point(double X, double Y, double Z)
     public double DistanceTo(Point other) => (other - this).Length;
     public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
     public Point Normalize() { double l = Length; return new(X / l, Y / l, Z / l); }
-    public double Dot(Point o) => X * o.X + Y * o.Y + Z * o.Z;
     public Point Cross(Point o) => new(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
 
     public static Point operator +(Point a, Point b) => new(a.X + b.X, a.Y + b.Y, a.Z + b.Z);

@@ -7,7 +7,7 @@ public static class RotationMatrixClass
 {
     /// <summary>R = Rx(Theta)·Ry(Phi)·Rz(Psi) (radians), with Rx(t) = [[1,0,0],[0,cos t,−sin t],[0,sin t,cos t]].
     /// The rows of R are the local axes in global components: v_local = R·v_global.</summary>
-    public static Matrix<double> SphericalRotation(Angles a)
+    private static Matrix<double> SphericalRotation(Angles a)
     {
         double ct = Math.Cos(a.Theta), st = Math.Sin(a.Theta), cp = Math.Cos(a.Phi), sp = Math.Sin(a.Phi), cs = Math.Cos(a.Psi), ss = Math.Sin(a.Psi);
         var rx = Matrix<double>.Build.DenseOfArray(new[,] { { 1, 0, 0 }, { 0, ct, -st }, { 0, st, ct } });

@@ -8,16 +8,6 @@ public interface IDataType
     string Name { get; }
 
     object? Value { get; }
-
-    /// <summary>
-    /// True when a callback writes the value back to its input.
-    /// </summary>
-    bool IsEditable { get; }
-
-    /// <summary>
-    /// Stores the value and passes it to the callback, if any.
-    /// </summary>
-    void SetValue(object? value);
 }
 
 /// <summary>
@@ -29,8 +19,7 @@ public abstract class DataType<TSelf, T> : IDataType where TSelf : DataType<TSel
 
     public string Name { get; private set; } = string.Empty;
     public T Value { get; private set; }
-    public Action<T>? Callback { get; private set; }
-    public bool IsEditable => Callback != null;
+    private Action<T>? callback;
 
     object? IDataType.Value => Value;
 
@@ -42,15 +31,16 @@ public abstract class DataType<TSelf, T> : IDataType where TSelf : DataType<TSel
 
     public TSelf SetCallback(Action<T> callback)
     {
-        Callback = callback;
+        this.callback = callback;
         return (TSelf)this;
     }
 
+    /// <summary>
+    /// Stores the value and passes it to the callback, if any.
+    /// </summary>
     public void SetValue(T value)
     {
         Value = value;
-        Callback?.Invoke(value);
+        callback?.Invoke(value);
     }
-
-    void IDataType.SetValue(object? value) => SetValue((T)value!);
 }

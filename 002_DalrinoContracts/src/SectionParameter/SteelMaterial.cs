@@ -16,8 +16,6 @@ public class SteelMaterial : IMaterial
     public double G { get; }
     public double Rho { get; }
     public double Alpha { get; }
-    /// <summary>ε = √(235 MPa / f_y) of EN 1993-1-1 Table 5.2.</summary>
-    public double Epsilon => Math.Sqrt(235e6 / F_y);
 
     public SteelMaterial(string name, string standard, double fy, double fu,
         double e = 210e9, double g = 81e9, double rho = 7850, double alpha = 1.2e-5)

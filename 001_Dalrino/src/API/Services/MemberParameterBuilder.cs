@@ -10,7 +10,7 @@ namespace Dalrino.API.Services
 {
     /// <summary>
     /// Constructeur fluide pour créer un MemberParameters.
-    /// Par défaut : aucun flambement, IsStabilisingForce = None, LateralBucklingType = Bending.
+    /// Par défaut : aucun flambement, IsStabilisingForce = Neutral, LateralBucklingType = Default.
     /// </summary>
     internal sealed class MemberParameterBuilder
     {
@@ -27,7 +27,7 @@ namespace Dalrino.API.Services
         private MemberParameterBuilder(double length)
         {
             memberLength = length;
-            // Unlike the purlin defaults, interaction instability starts as None.
+            // Unlike the purlin defaults, interaction instability starts as NotConcerned.
             context = new SteelVerificationMemberContext
             {
                 BucklingY = new(),

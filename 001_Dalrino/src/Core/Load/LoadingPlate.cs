@@ -50,19 +50,18 @@ public abstract class LoadingPlate
     }
 
     /// <summary>The strip across the slope (corner 0 to 3), supported at the purlins (not meshed yet).</summary>
-    public FiniteElementMember CreateFiniteElementMember()
+    protected FiniteElementMember CreateFiniteElementMember()
         => new(new LoadingPlateWidthMemberBuilder().Create(this, Corners[0].DistanceTo(Corners[3]), RotationAngles.Phi));
 
     /// <summary>
     /// For each purlin (PurlinsPositions order) and each load case, the line load on the purlin
     /// (global axes, N/m) at positions along the length: minus the reaction of the strip's support
     /// under each strip load, placed at the positions of its generalized force. Generalized forces
-    /// of one load case follow each other along the length.
+    /// of one load case follow each other along the length. The strip is already meshed by the
+    /// plate's constructor (mesh is not read again).
     /// </summary>
     public List<Dictionary<(ForceKind, int), List<(double, ForceValue)>>> GetForcesOnPurlin(double mesh)
     {
-        if (FeMember.AllEpsilons.Count == 0)
-            FeMember.Compute(mesh);
         var result = PurlinsPositions.Select(_ => new Dictionary<(ForceKind, int), List<(double, ForceValue)>>()).ToList();
         var reactions = new Dictionary<Force, List<ForceValue>>(ReferenceEqualityComparer.Instance);
         foreach (var generalized in AllForces)

@@ -144,8 +144,7 @@ namespace Dalrino.Core.Load
                 // position 0 or 1.
                 var cmiLifting = i == 0 ? new[] { rightLiftingCoef.Coefficient3, rightLiftingCoef.Coefficient2, rightLiftingCoef.Coefficient1, rightLiftingCoef.Coefficient1 } : new[] { leftLiftingCoef.Coefficient1, leftLiftingCoef.Coefficient1, leftLiftingCoef.Coefficient2, leftLiftingCoef.Coefficient3 };
                 var cmiCollasping = i == 0 ? new[] { rightCollaspingCoef.Coefficient3, rightCollaspingCoef.Coefficient2, rightCollaspingCoef.Coefficient1, rightCollaspingCoef.Coefficient1 } : new[] { leftCollaspingCoef.Coefficient1, leftCollaspingCoef.Coefficient1, leftCollaspingCoef.Coefficient2, leftCollaspingCoef.Coefficient3 };
-                // cp,net is positive downward, against the strip's local z (the plate's upward normal).
-                var peakPressure = -(i == 0 ? windChar.WindCharRight.PeakPressure : windChar.WindCharLeft.PeakPressure);
+                var peakPressure = i == 0 ? windChar.WindCharRight.PeakPressure : windChar.WindCharLeft.PeakPressure;
                 // Front/tail load case numbers are 2i+1 and 2i+2, giving 1 and 2 for the right and
                 // 3 and 4 for the left. They must not clash with the side cases.
                 var WLiftingForce = new Core.LocalLinearForce(ForceKind.Wind, 2 * i + 1, [
@@ -188,7 +187,7 @@ namespace Dalrino.Core.Load
             {
                 // i = 0 => right, i = 1 => left
                 var sign = i == 0 ? 1.00 : -1.00;
-                var peakPressure = -(i == 0 ? windChar.WindCharSideRight.PeakPressure : windChar.WindCharSideLeft.PeakPressure);
+                var peakPressure = i == 0 ? windChar.WindCharSideRight.PeakPressure : windChar.WindCharSideLeft.PeakPressure;
 
                 var liftingCoefValue = liftingCoef.CoefficientF;
                 var collaspingCoefValue = collaspingCoef.CoefficientF;

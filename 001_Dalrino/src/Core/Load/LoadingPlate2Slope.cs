@@ -177,8 +177,7 @@ public class LoadingPlate2Slope : LoadingPlate
             double[] listProperCoef2 = isRightRoof
                 ? [coefL.CoefficientD, coefL.CoefficientD, coefL.CoefficientA, coefL.CoefficientA, coefL.CoefficientC, coefL.CoefficientC]
                 : [coefL.CoefficientC, coefL.CoefficientC, coefL.CoefficientA, coefL.CoefficientA, coefL.CoefficientD, coefL.CoefficientD];
-            // cp,net is positive downward, against the strip's local z (the plate's upward normal).
-            double peakPressure = -(i == 0 ? wind.WindCharRight.PeakPressure : wind.WindCharLeft.PeakPressure);
+            double peakPressure = i == 0 ? wind.WindCharRight.PeakPressure : wind.WindCharLeft.PeakPressure;
             // Case numbers per direction are 6i+1 to 6i+6. The right roof uses 1, 2, 4, 5 and the
             // left roof uses 1, 3, 4, 6, so the two slopes share cases 1 and 4 and keep cases 2/3
             // and 5/6 to themselves. For example, i = 1 on the left roof gives 7, 9, 10 and 12.
@@ -216,7 +215,7 @@ public class LoadingPlate2Slope : LoadingPlate
             // The friction component along local Y flips sign between the two side wind
             // directions.
             int coef2 = i == 0 ? 1 : -1;
-            double peakPressure = -(i == 0 ? wind.WindCharSideRight.PeakPressure : wind.WindCharSideLeft.PeakPressure);
+            double peakPressure = i == 0 ? wind.WindCharSideRight.PeakPressure : wind.WindCharSideLeft.PeakPressure;
             // Friction case numbers continue after the 12 pressure cases: 13 and 14 for the right
             // side, 15 and 16 for the left side.
             LocalLinearForce forceL = new(ForceKind.Wind, (2 * i) + 13, [

@@ -5,8 +5,5 @@ namespace Dalrino.Core.Load;
 /// </summary>
 public sealed class PermanentLoad(double roofing, double security)
 {
-    public double Roofing { get; } = roofing;
-    public double Security { get; } = security;
-
-    public double GetPermanentLoad() => Roofing + Security;
+    public double GetPermanentLoad() => roofing + security;
 }

@@ -5,7 +5,8 @@ namespace Dalrino.Core.Load;
 /// the pitch in degrees (sign ignored). Downward (collapsing) values hold for all φ; uplift
 /// (lifting) values follow the obstruction φ of the quarter. Across the slope the windward edge
 /// strip takes B, the general area A and the leeward edge C. The wind along the building takes
-/// zone A of a flat canopy (F).
+/// zone A of a flat canopy (F). Values are stored along the plate's upward normal (see
+/// <see cref="WindCoefficientEurocode"/>): the table's downward values become negative.
 /// </summary>
 public sealed class WindCoefficient : IWindCoefficient
 {
@@ -23,9 +24,9 @@ public sealed class WindCoefficient : IWindCoefficient
         CoefficientLiftingRight = Create(WindCoefficientEurocode.Uplift(Pitches, MinPhi0, MinPhi1, a, quarters.QuarterRight.Obstruction));
         CoefficientLiftingLeft = Create(WindCoefficientEurocode.Uplift(Pitches, MinPhi0, MinPhi1, a, quarters.QuarterLeft.Obstruction));
         double phiSide = Math.Max(quarters.QuarterSideRight.Obstruction, quarters.QuarterSideLeft.Obstruction);
-        CoefficientFrictionCollapsing = new() { CoefficientF = Max[0][0] };
+        CoefficientFrictionCollapsing = new() { CoefficientF = -Max[0][0] };
         double lift = WindCoefficientEurocode.Uplift(Pitches, MinPhi0, MinPhi1, 0, phiSide)[0];
-        CoefficientFrictionLifting = new() { CoefficientF = lift };
+        CoefficientFrictionLifting = new() { CoefficientF = -lift };
     }
 
     public WindCoefficientEurocode CoefficientLiftingRight { get; }
@@ -37,7 +38,7 @@ public sealed class WindCoefficient : IWindCoefficient
 
     static WindCoefficientEurocode Create(double[] abc) => new()
     {
-        CoefficientA = abc[0], CoefficientB = abc[1], CoefficientC = abc[2],
-        Coefficient1 = abc[1], Coefficient2 = abc[0], Coefficient3 = abc[2]
+        CoefficientA = -abc[0], CoefficientB = -abc[1], CoefficientC = -abc[2],
+        Coefficient1 = -abc[1], Coefficient2 = -abc[0], Coefficient3 = -abc[2]
     };
 }

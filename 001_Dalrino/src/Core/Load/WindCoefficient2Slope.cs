@@ -4,7 +4,8 @@ namespace Dalrino.Core.Load;
 /// Net pressure coefficients of a duopitch canopy (EN 1991-1-4 Table 7.7, zones A to D) for the
 /// plate pitch in degrees: positive when the slopes rise to a ridge, negative for a valley
 /// (butterfly). Downward values hold for all φ; uplift values follow the obstruction φ of the
-/// quarter. The wind along the building takes zone A of a flat canopy (Table 7.6, F).
+/// quarter. The wind along the building takes zone A of a flat canopy (Table 7.6, F). Values are
+/// stored along the plate's upward normal (see <see cref="WindCoefficientEurocode"/>).
 /// </summary>
 public sealed class WindCoefficient2Slope : IWindCoefficient
 {
@@ -37,6 +38,6 @@ public sealed class WindCoefficient2Slope : IWindCoefficient
 
     static WindCoefficientEurocode Create(double[] abcd) => new()
     {
-        CoefficientA = abcd[0], CoefficientB = abcd[1], CoefficientC = abcd[2], CoefficientD = abcd[3]
+        CoefficientA = -abcd[0], CoefficientB = -abcd[1], CoefficientC = -abcd[2], CoefficientD = -abcd[3]
     };
 }

@@ -1,9 +1,12 @@
 namespace Dalrino.Core.Load;
 
 /// <summary>
-/// One set of canopy net pressure coefficients cp,net (positive downward) of EN 1991-1-4 7.3:
-/// zones A to D of Tables 7.6/7.7, the three across-slope values of a single slope (1 windward
-/// edge strip, 2 general, 3 leeward edge) and F, the coefficient of the wind along the building.
+/// One set of canopy net pressure coefficients cp,net of EN 1991-1-4 7.3: zones A to D of Tables
+/// 7.6/7.7, the three across-slope values of a single slope (1 windward edge strip, 2 general,
+/// 3 leeward edge) and F, the coefficient of the wind along the building. Each value is the
+/// table's cp,net (positive downward) with its sign changed, i.e. positive along the plate's
+/// upward normal, the local z of the loading plate strip: the loading plates take cp·qp as the
+/// local z load.
 /// </summary>
 public sealed class WindCoefficientEurocode
 {

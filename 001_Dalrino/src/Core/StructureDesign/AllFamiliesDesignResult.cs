@@ -3,11 +3,10 @@ using Dalrino.Contracts.SectionParameter;
 namespace Dalrino.Core.StructureDesign;
 
 /// <summary>
-/// Résultat d'une famille : section retenue (null pour une famille vide ou sans candidat), taux
-/// ELU et ELS (estimé) obtenus et nombre d'essais de chaque phase. Passed est faux quand aucun
-/// candidat ne passe : la section est alors le candidat le plus lourd.
+/// Section retenue pour une famille : null pour une famille vide ou sans candidat, le candidat le
+/// plus lourd quand aucun ne passe.
 /// </summary>
-public sealed record FamilyDesignResult(SteelSection? Section, bool Passed, double UlsRatio, double SlsRatio, int UlsIterations, int SlsIterations);
+public sealed record FamilyDesignResult(SteelSection? Section);
 
 /// <summary>Un résultat par famille, dans l'ordre des familles.</summary>
 public sealed class AllFamiliesDesignResult

@@ -17,7 +17,7 @@ public sealed class MemberFamily
     public SlsMemberContext? SlsContext { get; init; }
     public IReadOnlyList<SteelSection> Candidates { get; init; } = [];
     /// <summary>Famille sans dimensionnement : ses barres ne servent qu'à l'analyse.</summary>
-    public bool IsVoid { get; private init; }
+    internal bool IsVoid { get; private init; }
 
     public static MemberFamily Void(IReadOnlyList<Member> members, IReadOnlyList<FiniteElementMember> feMembers)
         => new() { Members = members, FeMembers = feMembers, IsVoid = true };

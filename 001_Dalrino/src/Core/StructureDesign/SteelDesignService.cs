@@ -45,7 +45,7 @@ public static class SteelDesignService
         foreach (var family in families)
             result.Families.Add(NeedsDesign(family)
                 ? Design(family, family.Members.Select(m => feByMember[m]).ToList(), coef, maxUlsIterations, maxSlsIterations)
-                : new FamilyDesignResult(null, false, 0, 0, 0, 0));
+                : new FamilyDesignResult(null));
         return result;
     }
 
@@ -61,25 +61,24 @@ public static class SteelDesignService
         var sls = fes.Select(fe => SlsState(family, fe)).ToList();
         double Sls(int k) => sls.Select(t => Math.Max(t.Y * t.Iz / candidates[k].I_z, t.Z * t.Iy / candidates[k].I_y)).DefaultIfEmpty(0).Max();
 
-        int lo = 0, hi = candidates.Count - 1, found = -1, ulsIt = 0, slsIt = 0;
-        while (lo <= hi && ulsIt < maxUls)
+        int lo = 0, hi = candidates.Count - 1, found = -1;
+        for (int it = 0; lo <= hi && it < maxUls; it++)
         {
             int mid = (lo + hi) / 2;
-            ulsIt++;
             if (Uls(mid) <= 1) { found = mid; hi = mid - 1; }
             else lo = mid + 1;
         }
-        for (int k = found; k >= 0 && k < candidates.Count && slsIt < maxSls; k++)
-        {
-            slsIt++;
+        for (int k = found, it = 0; k >= 0 && k < candidates.Count && it < maxSls; k++, it++)
             if (Sls(k) <= 1 && Uls(k) <= 1)
-                return new FamilyDesignResult(candidates[k], true, Uls(k), Sls(k), ulsIt, slsIt);
-        }
-        int last = candidates.Count - 1;
-        return new FamilyDesignResult(candidates[last], false, Uls(last), Sls(last), ulsIt, slsIt);
+                return new FamilyDesignResult(candidates[k]);
+        // Aucun candidat passant trouvé dans les essais : le plus lourd.
+        return new FamilyDesignResult(candidates[^1]);
     }
 
-    /// <summary>Taux ELU maximal (combinaisons ELU et accidentelles) de la barre sous une autre section, sans nouveau calcul.</summary>
+    /// <summary>
+    /// Taux ELU maximal (combinaisons ELU et accidentelles) de la barre sous une autre section, sans nouveau calcul :
+    /// StructureEvaluationService.EvaluateMaxULSWithSection ne lit que les combinaisons ELU.
+    /// </summary>
     private static double UlsRatio(MemberFamily family, FiniteElementMember fe, SteelSection section, SteelResistanceCoefficient coef)
     {
         var member = fe.Member;

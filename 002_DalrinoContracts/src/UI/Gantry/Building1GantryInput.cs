@@ -86,7 +86,7 @@ public sealed class Building1GantryInput : IGantryInput
     /// <summary>
     /// Beam length: the first plate's slope minus both cantilevers.
     /// </summary>
-    public double getBeamLength(RoofingInput roofing)
+    private double getBeamLength(RoofingInput roofing)
         => roofing.Plates[0].Slope - roofing.Plates[0].CantileverIntegrationSystemLeft - roofing.Plates[0].CantileverIntegrationSystemRight;
 
     GantryValidationResult IGantryInput.Validate(IRoofingInput roofing)

@@ -182,12 +182,12 @@ internal static class En1993
 
     /// <summary>
     /// Cmi,0 du tableau A.2 : moment linéaire, ou charge répartie sur appuis simples quand le moment
-    /// en travée l'emporte.
+    /// en travée l'emporte (1 + 0,03 NEd/Ncr ; 1 - 0,18 NEd/Ncr est le cas de la charge concentrée).
     /// </summary>
     public static double Cm0A(double mA, double mB, double ms, double nOverNcr)
     {
         double mh = Math.Abs(mA) >= Math.Abs(mB) ? mA : mB, other = Math.Abs(mA) >= Math.Abs(mB) ? mB : mA;
-        if (Math.Abs(ms) > Math.Abs(mh) + 1e-9 * Math.Abs(ms)) return 1 - 0.18 * nOverNcr;
+        if (Math.Abs(ms) > Math.Abs(mh) + 1e-9 * Math.Abs(ms)) return 1 + 0.03 * nOverNcr;
         double psi = mh == 0 ? 1 : other / mh;
         return 0.79 + 0.21 * psi + 0.36 * (psi - 0.33) * nOverNcr;
     }

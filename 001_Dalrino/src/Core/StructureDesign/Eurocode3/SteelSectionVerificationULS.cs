@@ -1,16 +1,13 @@
 namespace Dalrino.Core.StructureDesign.Eurocode3;
 
 /// <summary>
-/// Vérification ELU d'une combinaison en une position : efforts, classe, résistances, coefficients
+/// Vérification ELU d'une combinaison en une position : classe, résistances, coefficients
 /// de réduction et taux de travail par critère.
 /// </summary>
 public sealed class SteelSectionVerificationULS
 {
     public string Combination { get; init; } = string.Empty;
     public double Position { get; init; }
-    public bool IsAccidental { get; init; }
-    public string SectionName { get; init; } = string.Empty;
-    public InternalForces Forces { get; init; }
     public int Class { get; init; }
     public double NRd { get; init; }
     public double VyRd { get; init; }

@@ -36,12 +36,12 @@ public sealed class SteelVerificationMember
     public Dictionary<(DisplacementLimitState LimitState, DisplacementFrame Frame), Dictionary<string, Dictionary<double, DisplacementValue>>> Displacements { get; } = new();
 
     public void ComputeULS(FiniteElementMember feMember, SteelResistanceCoefficient coef)
-        => Compute(feMember, feMember.UlsCombinations, coef, false);
+        => Compute(feMember, feMember.UlsCombinations, coef);
 
     public void ComputeULSAccidental(FiniteElementMember feMember, SteelResistanceCoefficient coef)
-        => Compute(feMember, feMember.AccidentalCombinations, new SteelResistanceCoefficient { GammaM0 = 1, GammaM1 = 1, GammaM2 = 1 }, true);
+        => Compute(feMember, feMember.AccidentalCombinations, new SteelResistanceCoefficient { GammaM0 = 1, GammaM1 = 1, GammaM2 = 1 });
 
-    private void Compute(FiniteElementMember fe, List<string> combinations, SteelResistanceCoefficient coef, bool accidental)
+    private void Compute(FiniteElementMember fe, List<string> combinations, SteelResistanceCoefficient coef)
     {
         AllEpsilons = fe.Epsilons;
         foreach (var c in combinations)
@@ -51,7 +51,7 @@ public sealed class SteelVerificationMember
             var eps = forces.Keys.Order().ToArray();
             var byPos = new Dictionary<double, SteelSectionVerificationULS>();
             foreach (var e in fe.AllEpsilons)
-                if (forces.TryGetValue(e.Epsilon, out var f) && Verify(c, e, f, eps, forces, coef, accidental) is { } v)
+                if (forces.TryGetValue(e.Epsilon, out var f) && Verify(c, e, f, eps, forces, coef) is { } v)
                     byPos[e.Epsilon] = v;
             Results.Uls[c] = byPos;
         }
@@ -59,7 +59,7 @@ public sealed class SteelVerificationMember
 
     /// <summary>Toutes les vérifications ELU d'une position ; null si la section ou le matériau n'est pas acier.</summary>
     private SteelSectionVerificationULS? Verify(string comb, EpsilonData e, InternalForces f, double[] eps,
-        Dictionary<double, InternalForces> forces, SteelResistanceCoefficient coef, bool accidental)
+        Dictionary<double, InternalForces> forces, SteelResistanceCoefficient coef)
     {
         var s = SectionData.From(e.Geometry, Context.VerificationProfileOverride);
         if (s == null || e.Material is not SteelMaterial mat) return null;
@@ -71,7 +71,7 @@ public sealed class SteelVerificationMember
         double nrk = (f.N < 0 ? aeff : s.A) * fy;
         var v = new SteelSectionVerificationULS
         {
-            Combination = comb, Position = pos, IsAccidental = accidental, SectionName = e.Geometry.Name, Forces = f, Class = cls,
+            Combination = comb, Position = pos, Class = cls,
             NRd = nrk / g0, VyRd = s.Avy * fy / Math.Sqrt(3) / g0, VzRd = s.Avz * fy / Math.Sqrt(3) / g0,
             MyRd = wy * fy / g0, MzRd = wz * fy / g0
         };
@@ -275,7 +275,7 @@ public sealed class SteelVerificationMember
         double reference = i.IsCantileverBehaviour && i.IsStartFixed && !i.IsEndFixed ? ua + Interpolate(eps, slope, i.Start, sel) * (x - i.Start) * length
             : i.IsCantileverBehaviour && i.IsEndFixed && !i.IsStartFixed ? ub + Interpolate(eps, slope, i.End, sel) * (x - i.End) * length
             : ua + (ub - ua) * (x - i.Start) / (i.End - i.Start);
-        return new SlsAxisVerification(ux - reference, i.Length / axis.Divider, i);
+        return new SlsAxisVerification(ux - reference, i.Length / axis.Divider);
     }
 
     public GoverningUlsVerification GetGoverningUlsVerification()

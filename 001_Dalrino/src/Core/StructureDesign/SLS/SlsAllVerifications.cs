@@ -1,9 +1,7 @@
-using Dalrino.Core.StructureDesign.Eurocode3;
-
 namespace Dalrino.Core.StructureDesign.SLS;
 
 /// <summary>Vérification de flèche d'un axe en un point : flèche relative (m), limite L/Divider.</summary>
-public sealed record SlsAxisVerification(double Deflection, double Limit, IntervalDisplacements Interval)
+public sealed record SlsAxisVerification(double Deflection, double Limit)
 {
     public double Ratio => Limit > 0 ? Math.Abs(Deflection) / Limit : 0;
 }
@@ -23,6 +21,4 @@ public sealed class SlsAllVerifications
         if (Y3 != null) yield return ("Y3", Y3);
         if (Z3 != null) yield return ("Z3", Z3);
     }
-
-    public double Ratio => All().Select(a => a.Verification.Ratio).DefaultIfEmpty(0).Max();
 }
