@@ -57,6 +57,30 @@ public class DesignTests
     }
 
     /// <summary>
+    /// The analysed section bounds the choice, else DesignAndVerify swung between two sections round after round:
+    /// a lighter but stiffer candidate (IPE300, IPE330 under HEB180) would draw more force than the analysis gave it,
+    /// and a passing analysed section (HEB160) is not traded for a heavier one because a candidate between them
+    /// (IPE330) fails: once IPE and HEB are mixed the ratios are not monotonic in weight.
+    /// </summary>
+    [Fact]
+    public void DesignAllFamilies_NoLighterStifferCandidate_PassingAnalysedSectionBoundsTheSearch()
+    {
+        static SteelSection S(string name) => SteelSection.GetByTypeAndName("I,H", name);
+        static MemberFamily F(string analysed, InternalForces f, params string[] candidates)
+        {
+            var fe = Eurocode3Tests.Fe(S(analysed), Eurocode3Tests.Steel(), _ => f);
+            return new MemberFamily { Members = [fe.Member], FeMembers = [fe], Material = Eurocode3Tests.Steel(),
+                UlsContext = Eurocode3Tests.Ctx(LateralBucklingType.NotConcerned), Candidates = candidates.Select(S).ToList() };
+        }
+        var r = SteelDesignService.DesignAllFamilies([
+            // My = 110 kN·m against Wpl,y·fy = 147.7 (IPE300), 83.2 (HEB160), 113.1 (HEB180) kN·m.
+            F("HEB180", new(0, 0, 0, 0, -110e3, 0), "IPE300", "HEB160", "HEB180", "IPE330", "IPE360"),
+            // Mz = 38 kN·m against Wpl,z·fy = 40.0 (HEB160), 36.1 (IPE330), 54.3 (HEB180) kN·m.
+            F("HEB160", new(0, 0, 0, 0, 0, 38e3), "HEB160", "IPE330", "HEB180")], new SteelResistanceCoefficient(), 10, 10, 0.5);
+        Assert.Equal(["HEB180", "HEB160"], r.Families.Select(f => f.Section!.Name));
+    }
+
+    /// <summary>
     /// Simple canopy with every I,H member under-sized (IPE80) or over-sized (HEB500, all HEA excluded):
     /// the loop ends with passing sections, larger resp. lighter ones, after at least two rounds.
     /// </summary>

@@ -15,8 +15,9 @@ public static class SteelDesignService
     /// Les efforts sont ceux des FeMembers des familles, ou, si une famille à dimensionner n'en a
     /// pas, ceux d'un calcul de la structure formée des barres de toutes les familles (maillage
     /// <paramref name="mesh"/>). Phase ELU : recherche par dichotomie parmi les candidats triés par
-    /// poids (au plus <paramref name="maxUlsIterations"/> essais), les efforts restant ceux de
-    /// l'analyse. Phase ELS : à partir de ce candidat, on passe au suivant tant que la flèche,
+    /// poids (au plus <paramref name="maxUlsIterations"/> essais, celui de la section de l'analyse
+    /// compris), les efforts restant ceux de l'analyse ; les candidats plus légers mais plus raides que
+    /// la section de l'analyse sont écartés, et celle-ci, si elle passe, borne la recherche. Phase ELS : à partir de ce candidat, on passe au suivant tant que la flèche,
     /// estimée en proportion de l'inertie, dépasse sa limite (au plus <paramref name="maxSlsIterations"/> essais).
     /// </summary>
     public static AllFamiliesDesignResult DesignAllFamilies(
@@ -53,7 +54,11 @@ public static class SteelDesignService
 
     private static FamilyDesignResult Design(MemberFamily family, List<FiniteElementMember> fes, SteelResistanceCoefficient coef, int maxUls, int maxSls)
     {
-        var candidates = family.Candidates.OrderBy(c => c.A).ThenBy(c => c.Name).ToList();
+        // Un candidat plus léger mais plus raide (I_y ou I_z) que la section de l'analyse attirerait plus d'efforts
+        // que ceux de l'analyse (IPE300 sous les efforts d'un HEB180) : il n'est pas retenu sur ces efforts.
+        var analysed = family.Members[0].PointsData[0].Geometry;
+        var candidates = family.Candidates.Where(c => c.A >= analysed.A || c.I_y <= analysed.I_y && c.I_z <= analysed.I_z)
+            .OrderBy(c => c.A).ThenBy(c => c.Name).ToList();
         var uls = new Dictionary<int, double>();
         double Uls(int k) => uls.TryGetValue(k, out var r) ? r : uls[k] = fes.Max(fe => UlsRatio(family, fe, candidates[k], coef));
 
@@ -61,8 +66,12 @@ public static class SteelDesignService
         var sls = fes.Select(fe => SlsState(family, fe)).ToList();
         double Sls(int k) => sls.Select(t => Math.Max(t.Y * t.Iz / candidates[k].I_z, t.Z * t.Iy / candidates[k].I_y)).DefaultIfEmpty(0).Max();
 
-        int lo = 0, hi = candidates.Count - 1, found = -1;
-        for (int it = 0; lo <= hi && it < maxUls; it++)
+        // Les taux ne sont pas monotones en poids (IPE, HEA, HEB mêlés) : la section de l'analyse, si elle passe,
+        // borne la recherche aux candidats plus légers, et la dichotomie ne peut plus en rendre une plus lourde.
+        int current = candidates.FindIndex(c => c.Name == analysed.Name);
+        bool keep = current >= 0 && Uls(current) <= 1 && Sls(current) <= 1;
+        int lo = 0, hi = keep ? current - 1 : candidates.Count - 1, found = -1;
+        for (int it = current >= 0 ? 1 : 0; lo <= hi && it < maxUls; it++)
         {
             int mid = (lo + hi) / 2;
             if (Uls(mid) <= 1) { found = mid; hi = mid - 1; }
@@ -71,8 +80,8 @@ public static class SteelDesignService
         for (int k = found, it = 0; k >= 0 && k < candidates.Count && it < maxSls; k++, it++)
             if (Sls(k) <= 1 && Uls(k) <= 1)
                 return new FamilyDesignResult(candidates[k]);
-        // Aucun candidat passant trouvé dans les essais : le plus lourd.
-        return new FamilyDesignResult(candidates[^1]);
+        // Aucun candidat passant trouvé dans les essais : la section de l'analyse si elle passe, sinon le plus lourd.
+        return new FamilyDesignResult(keep ? candidates[current] : family.Candidates.MaxBy(c => c.A));
     }
 
     /// <summary>
