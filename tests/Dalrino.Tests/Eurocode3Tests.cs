@@ -91,6 +91,24 @@ public class Eurocode3Tests
         if (secondOrder) Assert.NotEqual(ratios[0], ratios[1]);
     }
 
+    /// <summary>Butterfly beams haunched at both ends (gutters 5.5 m): the left beam's restraints mirror the
+    /// right beam's, and an SLS interval held at both ends is no cantilever.</summary>
+    [Fact]
+    public void ButterflyHaunchedBeams_GetMirroredRestraintIntervals()
+    {
+        var ui = TestCases.Case(GantryType.Butterfly);
+        var roofing = (RoofingInput)ui.Roofing;
+        var input = (ButterflyCanopyGantryInput)ui.GantryCollection.Gantries[0];
+        input.ConnectionTypeLeft = input.ConnectionTypeRight = EndConnectionType.Haunch;
+        input.HaunchLengthLeft = input.HaunchLengthRight = 1.5;
+        var left = new ButterflyGantryBeamLeft().GetULSContext(input, 0, roofing, 5.5).LateralBucklingDown;
+        var right = new ButterflyGantryBeamRight().GetULSContext(input, 0, roofing, 5.5).LateralBucklingDown;
+        Assert.Equal(right.Select(i => (i.Length, i.K)).Reverse(), left.Select(i => (i.Length, i.K)));
+
+        var sls = new ButterflyGantryBeamLeft().GetSLSContext(input, 0, roofing, 5.5).Z!.Intervals;
+        Assert.Equal([true, false], sls.Select(i => i.IsCantileverBehaviour));
+    }
+
     /// <summary>Simple canopy: ratios rise with the roofing load and fall with a larger beam; J5 on the beam.</summary>
     [Fact]
     public void J2_RatiosFollowLoadAndSection_J5_EvaluateMaxUlsWithSection()

@@ -69,6 +69,16 @@ public class LoadsTests
         Assert.Equal(roofing.GetTotalLength(), result.RoofPlatePoints[0][1].X, 9);
     }
 
+    /// <summary>J1: a one-slope plate with unequal cantilever integrations stays a rectangle Slope wide.</summary>
+    [Fact]
+    public void Calculate_OneSlopePlateIsSlopeWideWithUnequalCantilevers()
+    {
+        var ui = TestCases.Case(GantryType.SimpleCanopy);
+        ((RoofingInput)ui.Roofing).Plates[0].CantileverIntegrationSystemLeft = 0.2;
+        var p = StructureEvaluationService.CreateDefault().Calculate(ui).RoofPlatePoints[0];
+        Assert.Equal(6, Math.Sqrt(Math.Pow(p[0].Y - p[3].Y, 2) + Math.Pow(p[0].Z - p[3].Z, 2)), 9);
+    }
+
     /// <summary>J3: the evaluated case meshes into one structure where both ends of every member
     /// sit on a node shared with another member or on a support.</summary>
     [Theory]

@@ -68,7 +68,7 @@ public sealed class Building2S1ColumnRight : GantryMemberBase<Building2S1GantryI
         if (input.ConnectionTypeRight == EndConnectionType.Brace)
         {
             // Brace connection as a fraction of the length from the bottom point; only present
-            // when the right side is connected.
+            // when the right side is braced.
             double asembly = (input.HeightBraceColumnRight + input.FootingDepthRight) / lengthC;
             chars.Add(new AssemblyChar(asembly));
         }

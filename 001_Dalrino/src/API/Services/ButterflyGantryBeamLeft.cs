@@ -120,7 +120,7 @@ public sealed class ButterflyGantryBeamLeft : GantryMemberBase<ButterflyCanopyGa
                 .ToArray(),
             EndConnectionType.Haunch => new double[] { 1.0 - input.HaunchLengthLeft / leftGutter, 1.0 }
                 .OrderBy(c => c)
-                .Append(1.0)
+                .Prepend(0.0)
                 .ToArray(),
             _ => [1.0]
         };

@@ -82,7 +82,7 @@ internal static class GantryBuckling
                 Length = (end - start) * memberLength,
                 IsStartFixed = fixedPointsRatio.Contains(start),
                 IsEndFixed = fixedPointsRatio.Contains(end),
-                IsCantileverBehaviour = true
+                IsCantileverBehaviour = !fixedPointsRatio.Contains(start) || !fixedPointsRatio.Contains(end)
             };
             intervalsSls.Add(intervalSls);
         }
