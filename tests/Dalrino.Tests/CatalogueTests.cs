@@ -1,3 +1,4 @@
+using System.Globalization;
 using Dalrino.Contracts.SectionParameter;
 using Dalrino.Contracts.UI;
 using Dalrino.Contracts.UI.Contreventement;
@@ -97,6 +98,21 @@ public class CatalogueTests
         Assert.Equal((9.6e9, 11.5e9, 540e6, 650e6, 420.0), (gl.E, gl.E_0Avg, gl.G, gl.G_gAvg, gl.Rho));
         Assert.Equal(3, GluedLaminatedMaterial.LoadFromCsv(null).Count);
         Assert.Equal(14.2e9, GluedLaminatedMaterial.GetByName("GL32h").E_0Avg);
+
+        // A dot-decimal file reads the same under a comma-decimal culture.
+        string path = Path.Combine(Path.GetTempPath(), "dalrino-gl-" + Guid.NewGuid().ToString("N") + ".csv");
+        File.WriteAllText(path, "GL20h,EN 14080,20000000,16000000,500000,20000000,2500000,3500000,1200000,8400000000,7000000000,300000000,250000000,650000000,540000000,65000000,54000000,340.5\n");
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(340.5, GluedLaminatedMaterial.LoadFromCsv(path).Single().Rho);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            File.Delete(path);
+        }
     }
 
     [Fact]

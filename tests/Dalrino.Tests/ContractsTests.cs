@@ -141,6 +141,7 @@ public class ContractsTests
         var building2 = GoodBuilding2();
         building2.ConnectionTypeLeft = EndConnectionType.Haunch;
         building2.HaunchLengthLeft = 6; // beam left = 6 - 0.5 = 5.5
+        building2.BraceShiftRight = 0; // a zero brace shift is refused on the right as on the left
         var bad = new GantryCollectionUI { Gantries = [simple, GoodDouble(), building2] };
 
         // Simple canopy column: 4 - tan10° · (-cos10° · 5 / 2) = 4 + 2.5 sin10° ≈ 4.434.
@@ -150,6 +151,7 @@ public class ContractsTests
                 UiResources.GantryValidationFootingDepthNegative,
                 UiResources.GantryValidationBraceHeightOutOfRange + column.ToString("F3"),
                 StringTable.GetEntry189() + 5.5.ToString("F3") + StringTable.GetEntry187(),
+                StringTable.GetEntry191() + 5.5.ToString("F3") + StringTable.GetEntry187(),
             ],
             GantryInputValidator.ValidateAll(bad, roofing));
     }
@@ -165,6 +167,14 @@ public class ContractsTests
             Assert.False(string.IsNullOrEmpty(verification.Title));
             verification.Data.OfType<ColorData>().Single().SetValue(0x123456u);
             Assert.Equal(0x123456u, gantry.ColorRgb);
+            // Every edited length or switch is written back: the next verification shows it.
+            for (int i = 0; i < verification.Data.Count; i++)
+            {
+                if (verification.Data[i] is LengthData length) length.SetValue(0.25 + i);
+                else if (verification.Data[i] is BooleanData flag) flag.SetValue(!flag.Value);
+                else continue;
+                Assert.Equal(verification.Data[i].Value, gantry.ToVerification().Data[i].Value);
+            }
         }
         var b1 = GoodBuilding1().ToVerification().Data;
         Assert.Equal(8, b1.Count);

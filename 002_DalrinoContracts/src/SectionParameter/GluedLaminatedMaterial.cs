@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -124,7 +125,7 @@ public class GluedLaminatedMaterial : IMaterial, IWoodMaterial
             current = current.Parent;
         }
 
-        var fallback = Path.Combine(AppContext.BaseDirectory ?? string.Empty, CsvPath);
+        var fallback = Path.Combine(AppContext.BaseDirectory ?? string.Empty, csvPath);
         if (File.Exists(fallback))
             return fallback;
 
@@ -158,27 +159,27 @@ public class GluedLaminatedMaterial : IMaterial, IWoodMaterial
                 continue;
 
             // The column order is not the constructor order: each Avg column comes just before its
-            // partner (9/10, 11/12, 13/14, 15/16). double.Parse uses the current culture and
-            // throws on a bad number, which aborts the whole load.
+            // partner (9/10, 11/12, 13/14, 15/16). Numbers are read in the invariant culture (dot
+            // decimals); a bad number throws, which aborts the whole load.
             result.Add(new GluedLaminatedMaterial(
                 name: parts[0].Trim('"'),
                 standard: parts[1].Trim('"'),
-                fmgk: double.Parse(parts[2]),
-                ft0gk: double.Parse(parts[3]),
-                ft90gk: double.Parse(parts[4]),
-                fc0gk: double.Parse(parts[5]),
-                fc90k: double.Parse(parts[6]),
-                fvgk: double.Parse(parts[7]),
-                frgk: double.Parse(parts[8]),
-                e005: double.Parse(parts[10]),
-                e0Avg: double.Parse(parts[9]),
-                e9005: double.Parse(parts[12]),
-                e90Avg: double.Parse(parts[11]),
-                grg: double.Parse(parts[16]),
-                grgAvg: double.Parse(parts[15]),
-                ggAvg: double.Parse(parts[13]),
-                gg: double.Parse(parts[14]),
-                rho: double.Parse(parts[17]),
+                fmgk: double.Parse(parts[2], CultureInfo.InvariantCulture),
+                ft0gk: double.Parse(parts[3], CultureInfo.InvariantCulture),
+                ft90gk: double.Parse(parts[4], CultureInfo.InvariantCulture),
+                fc0gk: double.Parse(parts[5], CultureInfo.InvariantCulture),
+                fc90k: double.Parse(parts[6], CultureInfo.InvariantCulture),
+                fvgk: double.Parse(parts[7], CultureInfo.InvariantCulture),
+                frgk: double.Parse(parts[8], CultureInfo.InvariantCulture),
+                e005: double.Parse(parts[10], CultureInfo.InvariantCulture),
+                e0Avg: double.Parse(parts[9], CultureInfo.InvariantCulture),
+                e9005: double.Parse(parts[12], CultureInfo.InvariantCulture),
+                e90Avg: double.Parse(parts[11], CultureInfo.InvariantCulture),
+                grg: double.Parse(parts[16], CultureInfo.InvariantCulture),
+                grgAvg: double.Parse(parts[15], CultureInfo.InvariantCulture),
+                ggAvg: double.Parse(parts[13], CultureInfo.InvariantCulture),
+                gg: double.Parse(parts[14], CultureInfo.InvariantCulture),
+                rho: double.Parse(parts[17], CultureInfo.InvariantCulture),
                 alpha: 1.2E-5
             ));
         }

@@ -28,7 +28,7 @@ public static class UiResources
     public static string DataGantryIndex => "Braced bay index";
     public static string DataRoofingBracing => "Roof bracing";
     public static string DataMembersProfile => "Member sections";
-    public static string GantryFootingDepth => "Cleat gap";
+    public static string ContreventementGapCleat => "Cleat gap";
 
     // Gantries
     public static string GantryPaleeCadre => "Palée frame gantry";

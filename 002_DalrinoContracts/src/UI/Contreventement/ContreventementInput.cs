@@ -118,7 +118,7 @@ public sealed class ContreventementInput : IVerifiable, INotifyPropertyChanged
                 .SetName(UiResources.ContreventementFoundationType)
                 .SetCallback(v => this.FoundationType = v),
             new LengthData(GapCleat)
-                .SetName(UiResources.GantryFootingDepth)
+                .SetName(UiResources.ContreventementGapCleat)
                 .SetCallback(v => GapCleat = v),
         };
 

@@ -115,20 +115,20 @@ public sealed class Building1GantryInput : IGantryInput
     }
 
     /// <summary>
-    /// Only the colour row writes back to this input through a callback.
+    /// Each row writes back to this input through its callback.
     /// </summary>
     public Verification ToVerification()
     {
         List<IDataType> personalData =
         [
             new ColorData(ColorRgb).SetName(StringTable.GetEntry105()).SetCallback(c => ColorRgb = c),
-            new LengthData(DepthColumnLeft).SetName(UiResources.Building1DepthColumnLeft),
-            new LengthData(DepthColumnRight).SetName(UiResources.Building1DepthColumnRight),
-            new LengthData(ColumnHeadShiftLeft).SetName(UiResources.Building1ColumnHeadShiftLeft),
-            new LengthData(ColumnHeadShiftRight).SetName(UiResources.Building1ColumnHeadShiftRight),
-            new LengthData(ColumnShiftLeft).SetName(UiResources.Building1ColumnShiftLeft),
-            new LengthData(ColumnShiftRight).SetName(UiResources.Building1ColumnShiftRight),
-            new BooleanData(IsUsualOrientationColumn).SetName(UiResources.Building1UsualOrientationColumn)
+            new LengthData(DepthColumnLeft).SetName(UiResources.Building1DepthColumnLeft).SetCallback(v => DepthColumnLeft = v),
+            new LengthData(DepthColumnRight).SetName(UiResources.Building1DepthColumnRight).SetCallback(v => DepthColumnRight = v),
+            new LengthData(ColumnHeadShiftLeft).SetName(UiResources.Building1ColumnHeadShiftLeft).SetCallback(v => ColumnHeadShiftLeft = v),
+            new LengthData(ColumnHeadShiftRight).SetName(UiResources.Building1ColumnHeadShiftRight).SetCallback(v => ColumnHeadShiftRight = v),
+            new LengthData(ColumnShiftLeft).SetName(UiResources.Building1ColumnShiftLeft).SetCallback(v => ColumnShiftLeft = v),
+            new LengthData(ColumnShiftRight).SetName(UiResources.Building1ColumnShiftRight).SetCallback(v => ColumnShiftRight = v),
+            new BooleanData(IsUsualOrientationColumn).SetName(UiResources.Building1UsualOrientationColumn).SetCallback(v => IsUsualOrientationColumn = v)
         ];
         return Verification.Create(UiResources.GantryBuilding1Type, personalData, []);
     }

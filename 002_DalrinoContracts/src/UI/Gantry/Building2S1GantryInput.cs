@@ -192,7 +192,7 @@ public sealed class Building2S1GantryInput : IGantryInput, IStructureInput, IVer
         {
             if (HeightBraceColumnRight <= 0 || HeightBraceColumnRight >= getColumnRightLength(roofData))
                 errors.Add($"{StringTable.GetEntry190()}{getColumnRightLength(roofData).ToString(StringTable.GetEntry186())}{StringTable.GetEntry187()}");
-            if (BraceShiftRight < 0 || BraceShiftRight >= getBeamRightLength(roofData))
+            if (BraceShiftRight <= 0 || BraceShiftRight >= getBeamRightLength(roofData))
                 errors.Add($"{StringTable.GetEntry191()}{getBeamRightLength(roofData).ToString(StringTable.GetEntry186())}{StringTable.GetEntry187()}");
         }
         else if (ConnectionTypeRight == EndConnectionType.Haunch)
@@ -214,28 +214,28 @@ public sealed class Building2S1GantryInput : IGantryInput, IStructureInput, IVer
         var items = new List<IDataType>
         {
             new ColorData(ColorRgb).SetName(Local.Building2S1Color).SetCallback(f=>this.ColorRgb = f),
-            new LengthData(FootingDepthLeft).SetName(Local.FootingDepthLeft),
-            new LengthData(FootingDepthRight).SetName(Local.FootingDepthRight)
+            new LengthData(FootingDepthLeft).SetName(Local.FootingDepthLeft).SetCallback(v => FootingDepthLeft = v),
+            new LengthData(FootingDepthRight).SetName(Local.FootingDepthRight).SetCallback(v => FootingDepthRight = v)
         };
         
         // Brace ends show the shift and the column height, while haunch ends show only the haunch
         // length.
         if (ConnectionTypeLeft == EndConnectionType.Brace)
         {
-            items.Add(new LengthData(BraceShiftLeft).SetName(Local.BraceShiftLeft));
-            items.Add(new LengthData(HeightBraceColumnLeft).SetName(Local.HeightBraceColumnLeft));
+            items.Add(new LengthData(BraceShiftLeft).SetName(Local.BraceShiftLeft).SetCallback(v => BraceShiftLeft = v));
+            items.Add(new LengthData(HeightBraceColumnLeft).SetName(Local.HeightBraceColumnLeft).SetCallback(v => HeightBraceColumnLeft = v));
         }else if (ConnectionTypeLeft == EndConnectionType.Haunch)
         {
-            items.Add(new LengthData(HaunchLengthLeft).SetName(Local.HaunchLengthLeft));
+            items.Add(new LengthData(HaunchLengthLeft).SetName(Local.HaunchLengthLeft).SetCallback(v => HaunchLengthLeft = v));
         }
 
         if (ConnectionTypeRight == EndConnectionType.Brace)
         {
-            items.Add(new LengthData(BraceShiftRight).SetName(Local.BraceShiftRight));
-            items.Add(new LengthData(HeightBraceColumnRight).SetName(Local.HeightBraceColumnRight));
+            items.Add(new LengthData(BraceShiftRight).SetName(Local.BraceShiftRight).SetCallback(v => BraceShiftRight = v));
+            items.Add(new LengthData(HeightBraceColumnRight).SetName(Local.HeightBraceColumnRight).SetCallback(v => HeightBraceColumnRight = v));
         } else if (ConnectionTypeRight == EndConnectionType.Haunch)
         {
-            items.Add(new LengthData(HaunchLengthRight).SetName(Local.HaunchLengthRight));
+            items.Add(new LengthData(HaunchLengthRight).SetName(Local.HaunchLengthRight).SetCallback(v => HaunchLengthRight = v));
         }
 
         // The last argument is an empty second list.

@@ -208,25 +208,25 @@ public sealed class ButterflyCanopyGantryInput : IGantryInput
     }
 
     /// <summary>
-    /// Only the colour row writes back to this input through a callback. Each end lists only the
-    /// field its connection type uses, and other types add no row.
+    /// Each row writes back to this input through its callback. Each end lists only the field its
+    /// connection type uses, and other types add no row.
     /// </summary>
     public Verification ToVerification()
     {
         List<IDataType> personalData =
         [
             new ColorData(ColorRgb).SetName(StringTable.GetEntry105()).SetCallback(c => ColorRgb = c),
-            new LengthData(FootingDepth).SetName(StringTable.GetEntry204()),
-            new LengthData(HeightBraceColumn).SetName(StringTable.GetEntry205())
+            new LengthData(FootingDepth).SetName(StringTable.GetEntry204()).SetCallback(v => FootingDepth = v),
+            new LengthData(HeightBraceColumn).SetName(StringTable.GetEntry205()).SetCallback(v => HeightBraceColumn = v)
         ];
         if (ConnectionTypeLeft == EndConnectionType.Brace)
-            personalData.Add(new LengthData(BraceShiftLeft).SetName(StringTable.GetEntry195()));
+            personalData.Add(new LengthData(BraceShiftLeft).SetName(StringTable.GetEntry195()).SetCallback(v => BraceShiftLeft = v));
         else if (ConnectionTypeLeft == EndConnectionType.Haunch)
-            personalData.Add(new LengthData(HaunchLengthLeft).SetName(StringTable.GetEntry197()));
+            personalData.Add(new LengthData(HaunchLengthLeft).SetName(StringTable.GetEntry197()).SetCallback(v => HaunchLengthLeft = v));
         if (ConnectionTypeRight == EndConnectionType.Brace)
-            personalData.Add(new LengthData(BraceShiftRight).SetName(StringTable.GetEntry198()));
+            personalData.Add(new LengthData(BraceShiftRight).SetName(StringTable.GetEntry198()).SetCallback(v => BraceShiftRight = v));
         else if (ConnectionTypeRight == EndConnectionType.Haunch)
-            personalData.Add(new LengthData(HaunchLengthRight).SetName(StringTable.GetEntry200()));
+            personalData.Add(new LengthData(HaunchLengthRight).SetName(StringTable.GetEntry200()).SetCallback(v => HaunchLengthRight = v));
         return Verification.Create(StringTable.GetEntry206(), personalData, []);
     }
 }

@@ -195,15 +195,15 @@ public sealed class DoubleCanpyGantryInput : IGantryInput
 
     public Verification ToVerification()
     {
-        // Only the colour row writes back to this input through a callback.
+        // Each row writes back to this input through its callback.
         List<IDataType> personalData =
         [
             new ColorData(ColorRgb).SetName(StringTable.GetEntry105()).SetCallback(c => ColorRgb = c),
-            new LengthData(FootingDepth).SetName(StringTable.GetEntry204()),
-            new LengthData(ShiftRightBrace).SetName(StringTable.GetEntry198()),
-            new LengthData(ShiftLeftBrace).SetName(StringTable.GetEntry195()),
-            new LengthData(HeightBraceColumn).SetName(StringTable.GetEntry205()),
-            new LengthData(ShiftColumn).SetName(StringTable.GetEntry212())
+            new LengthData(FootingDepth).SetName(StringTable.GetEntry204()).SetCallback(v => FootingDepth = v),
+            new LengthData(ShiftRightBrace).SetName(StringTable.GetEntry198()).SetCallback(v => ShiftRightBrace = v),
+            new LengthData(ShiftLeftBrace).SetName(StringTable.GetEntry195()).SetCallback(v => ShiftLeftBrace = v),
+            new LengthData(HeightBraceColumn).SetName(StringTable.GetEntry205()).SetCallback(v => HeightBraceColumn = v),
+            new LengthData(ShiftColumn).SetName(StringTable.GetEntry212()).SetCallback(v => ShiftColumn = v)
         ];
         return Verification.Create(StringTable.GetEntry213(), personalData, []);
     }

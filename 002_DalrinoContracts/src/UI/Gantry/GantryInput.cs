@@ -270,8 +270,9 @@ public sealed class SimpleCanopyGantryInput : IGantryInput
             errors.Add($"{UiResources.GantryValidationBraceHeightOutOfRange}{columnLength:F3}");
         }
 
-        // Compares against half the net plate length plus the column shift taken along the plate.
-        if (BraceShift > platePorteFlechee / 2 + calculatedShiftColumn)
+        // Compares against half the net plate length plus the column shift taken along the plate,
+        // towards the brace's end.
+        if (BraceShift < 0 || BraceShift > platePorteFlechee / 2 + (IsLeftBrace ? calculatedShiftColumn : -calculatedShiftColumn))
         {
             errors.Add(UiResources.GantryValidationBraceShiftOutOfRange);
         }
@@ -294,15 +295,20 @@ public sealed class SimpleCanopyGantryInput : IGantryInput
                 .SetName("Color")
                 .SetCallback(v => ColorRgb = v),
             new Data.LengthData(FootingDepth)
-                .SetName(UiResources.GantryVerificationFootingDepth),
+                .SetName(UiResources.GantryVerificationFootingDepth)
+                .SetCallback(v => FootingDepth = v),
             new Data.LengthData(BraceShift)
-                .SetName(UiResources.GantryVerificationBraceShift),
+                .SetName(UiResources.GantryVerificationBraceShift)
+                .SetCallback(v => BraceShift = v),
             new Data.BooleanData(IsLeftBrace)
-                .SetName(UiResources.GantryVerificationBraceLeft),
+                .SetName(UiResources.GantryVerificationBraceLeft)
+                .SetCallback(v => IsLeftBrace = v),
             new Data.LengthData(HeightBraceColumn)
-                .SetName(UiResources.GantryVerificationBraceHeightColumn),
+                .SetName(UiResources.GantryVerificationBraceHeightColumn)
+                .SetCallback(v => HeightBraceColumn = v),
             new Data.LengthData(ShiftColumn)
-                .SetName(UiResources.GantryVerificationColumnShift),
+                .SetName(UiResources.GantryVerificationColumnShift)
+                .SetCallback(v => ShiftColumn = v),
         };
 
         return Data.Verification.Create(
