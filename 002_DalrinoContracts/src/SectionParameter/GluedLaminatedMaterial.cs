@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -164,22 +163,22 @@ public class GluedLaminatedMaterial : IMaterial, IWoodMaterial
             result.Add(new GluedLaminatedMaterial(
                 name: parts[0].Trim('"'),
                 standard: parts[1].Trim('"'),
-                fmgk: double.Parse(parts[2], CultureInfo.InvariantCulture),
-                ft0gk: double.Parse(parts[3], CultureInfo.InvariantCulture),
-                ft90gk: double.Parse(parts[4], CultureInfo.InvariantCulture),
-                fc0gk: double.Parse(parts[5], CultureInfo.InvariantCulture),
-                fc90k: double.Parse(parts[6], CultureInfo.InvariantCulture),
-                fvgk: double.Parse(parts[7], CultureInfo.InvariantCulture),
-                frgk: double.Parse(parts[8], CultureInfo.InvariantCulture),
-                e005: double.Parse(parts[10], CultureInfo.InvariantCulture),
-                e0Avg: double.Parse(parts[9], CultureInfo.InvariantCulture),
-                e9005: double.Parse(parts[12], CultureInfo.InvariantCulture),
-                e90Avg: double.Parse(parts[11], CultureInfo.InvariantCulture),
-                grg: double.Parse(parts[16], CultureInfo.InvariantCulture),
-                grgAvg: double.Parse(parts[15], CultureInfo.InvariantCulture),
-                ggAvg: double.Parse(parts[13], CultureInfo.InvariantCulture),
-                gg: double.Parse(parts[14], CultureInfo.InvariantCulture),
-                rho: double.Parse(parts[17], CultureInfo.InvariantCulture),
+                fmgk: CsvCatalogue.D(parts[2]),
+                ft0gk: CsvCatalogue.D(parts[3]),
+                ft90gk: CsvCatalogue.D(parts[4]),
+                fc0gk: CsvCatalogue.D(parts[5]),
+                fc90k: CsvCatalogue.D(parts[6]),
+                fvgk: CsvCatalogue.D(parts[7]),
+                frgk: CsvCatalogue.D(parts[8]),
+                e005: CsvCatalogue.D(parts[10]),
+                e0Avg: CsvCatalogue.D(parts[9]),
+                e9005: CsvCatalogue.D(parts[12]),
+                e90Avg: CsvCatalogue.D(parts[11]),
+                grg: CsvCatalogue.D(parts[16]),
+                grgAvg: CsvCatalogue.D(parts[15]),
+                ggAvg: CsvCatalogue.D(parts[13]),
+                gg: CsvCatalogue.D(parts[14]),
+                rho: CsvCatalogue.D(parts[17]),
                 alpha: 1.2E-5
             ));
         }

@@ -17,8 +17,9 @@ public static class SteelDesignService
     /// <paramref name="mesh"/>). Phase ELU : recherche par dichotomie parmi les candidats triés par
     /// poids (au plus <paramref name="maxUlsIterations"/> essais, celui de la section de l'analyse
     /// compris), les efforts restant ceux de l'analyse ; les candidats plus légers mais plus raides que
-    /// la section de l'analyse sont écartés, et celle-ci, si elle passe, borne la recherche. Phase ELS : à partir de ce candidat, on passe au suivant tant que la flèche,
-    /// estimée en proportion de l'inertie, dépasse sa limite (au plus <paramref name="maxSlsIterations"/> essais).
+    /// la section de l'analyse sont écartés, et celle-ci, si elle passe, borne la recherche. Phase
+    /// ELS : à partir de ce candidat, on passe au suivant tant que la flèche, estimée en proportion
+    /// de l'inertie, dépasse sa limite (au plus <paramref name="maxSlsIterations"/> essais).
     /// </summary>
     public static AllFamiliesDesignResult DesignAllFamilies(
         IReadOnlyList<MemberFamily> families,
